@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Camera_SetOffset : MonoBehaviour
+{
+    /// <summary>
+    /// Fires once: the first trolley to enter sets the follow offset, then the component disables
+    /// itself.
+    /// </summary>
+    [SerializeField] CameraFollow.OffsetByDirection direction;
+    private void OnTriggerEnter(Collider col)
+    {
+        if (col.transform.tag == "Trolley")
+        {
+            CameraFollow.instance.SetOffsetDirection(direction);
+            // Unity still sends trigger events to disabled behaviours, so this flag only marks
+            // that the offset was already applied.
+            enabled = false;
+        }
+    }
+}

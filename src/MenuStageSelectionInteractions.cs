@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MenuStageSelectionInteractions : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
