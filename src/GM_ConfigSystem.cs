@@ -26,7 +26,7 @@ public class GM_ConfigSystem : MonoBehaviour
     private int availableLanguages = 11;
     public enum ConfigurationThing
     {
-        Resolution, Fullscreen, AudioMaster, AudioMusic, AudioSound, AudioVoice, Language, Hue, Saturation, Value, Inverted, UseVIPLever
+        Resolution, Fullscreen, AudioMaster, AudioMusic, AudioSound, AudioVoice, Language, Hue, Saturation, Value, Inverted, UseVIPLever, None
     }
     //List for all the objects that need to update their colors with the current one.
     private System.Collections.Generic.List<I_ColorSet> colorSets = new System.Collections.Generic.List<I_ColorSet>();

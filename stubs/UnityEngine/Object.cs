@@ -1,0 +1,282 @@
+// Stand-in for Unity's object model (UnityEngine): Object, GameObject, Component, Behaviour and
+// MonoBehaviour, with the message calls made by name in Unity's order (see EngineHost for the loop).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        private static int nextId = 1;
+        private readonly int id = nextId++;
+        internal bool destroyed;
+
+        public string name { get; set; }
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() { return id; }
+
+        // A destroyed object compares equal to null, as in Unity.
+        private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+        public static bool operator ==(Object a, Object b)
+        {
+            if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+        public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
+        public override int GetHashCode() { return id; }
+        public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            if (t > 0f) EngineHost.DestroyLater(obj, t);
+            else EngineHost.MarkForDestroy(obj);
+        }
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsNull(obj)) return;
+            EngineHost.DestroyNow(obj);
+        }
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.persistent = true;
+        }
+
+        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return EngineHost.AllObjects().Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.components).OfType<T>().ToArray();
+        }
+        public static T FindAnyObjectByType<T>() where T : Object { return FindObjectOfType<T>(); }
+
+        public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return EngineHost.Clone(original, parent, null, null);
+        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return EngineHost.Clone(original, null, position, rotation);
+        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return EngineHost.Clone(original, parent, position, rotation);
+        }
+    }
+
+    [Flags]
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+
+    public class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool persistent;
+        internal bool activeSelfValue = true;
+        internal string sceneName;
+
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public Transform transform { get; private set; }
+        public GameObject gameObject { get { return this; } }
+        public bool activeSelf { get { return activeSelfValue; } }
+        public bool activeInHierarchy
+        {
+            get { return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+        }
+        public Scene scene { get { return new Scene(persistent ? "DontDestroyOnLoad" : sceneName); } }
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, new Type[0]) { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            sceneName = SceneManagement.SceneManager.GetActiveScene().name;
+            bool rect = components.Contains(typeof(RectTransform));
+            transform = rect ? new RectTransform() : new Transform();
+            transform.Attach(this);
+            this.components.Add(transform);
+            EngineHost.Register(this);
+            foreach (Type t in components)
+            {
+                if (t != typeof(RectTransform) && t != typeof(Transform)) AddComponent(t);
+            }
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(RectTransform) && !(transform is RectTransform))
+            {
+                // Unity swaps the Transform for a RectTransform and keeps its place in the hierarchy.
+                RectTransform r = new RectTransform();
+                r.CopyFrom(transform);
+                r.Attach(this);
+                components[components.IndexOf(transform)] = r;
+                transform = r;
+                return r;
+            }
+            Component c = (Component)Activator.CreateInstance(type, true);
+            c.Attach(this);
+            components.Add(c);
+            if (activeInHierarchy) EngineHost.Activate(c);
+            return c;
+        }
+
+        public void SetActive(bool value)
+        {
+            if (value == activeSelfValue) return;
+            bool before = activeInHierarchy;
+            activeSelfValue = value;
+            bool after = activeInHierarchy;
+            if (before != after) EngineHost.ActiveChanged(this, after);
+        }
+
+        public T GetComponent<T>() { return transform.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return transform.GetComponent(type); }
+        public T[] GetComponents<T>() { return transform.GetComponents<T>(); }
+        public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return transform.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+        public bool CompareTag(string t) { return tag == t; }
+
+        public void SendMessage(string methodName) { foreach (Component c in components.ToArray()) EngineHost.Message(c, methodName); }
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (Component c in components.ToArray()) EngineHost.Message(c, methodName, value);
+        }
+
+        public static GameObject Find(string name)
+        {
+            if (name.Contains("/"))
+            {
+                string[] parts = name.Trim('/').Split('/');
+                GameObject root = EngineHost.AllObjects().FirstOrDefault(g => g.transform.parent == null && g.name == parts[0] && g.activeInHierarchy);
+                Transform t = root == null ? null : root.transform.Find(string.Join("/", parts.Skip(1)));
+                return parts.Length == 1 ? root : (t != null && t.gameObject.activeInHierarchy ? t.gameObject : null);
+            }
+            return EngineHost.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return EngineHost.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+        }
+    }
+
+    public class Component : Object
+    {
+        private GameObject owner;
+
+        internal virtual void Attach(GameObject go) { owner = go; }
+
+        public GameObject gameObject { get { return owner; } }
+        public Transform transform { get { return owner.transform; } }
+        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+        public new string name { get { return owner.name; } set { owner.name = value; } }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component c in owner.components) if (!c.destroyed && c is T t) return t;
+            return default(T);
+        }
+        public Component GetComponent(Type type)
+        {
+            return owner.components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+        }
+        public T[] GetComponents<T>() { return owner.components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+
+        private IEnumerable<Transform> Self_AndChildren(Transform t, bool includeInactive)
+        {
+            if (!includeInactive && !t.gameObject.activeInHierarchy) yield break;
+            yield return t;
+            foreach (Transform child in t.Children())
+            {
+                foreach (Transform x in Self_AndChildren(child, includeInactive)) yield return x;
+            }
+        }
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            // Unity looks at the object itself even when it is inactive, only if includeInactive is set.
+            return Self_AndChildren(owner.transform, includeInactive).SelectMany(t => t.GetComponents<T>()).ToArray();
+        }
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = owner.transform; t != null; t = t.parent)
+            {
+                T c = t.GetComponent<T>();
+                if (c != null) return c;
+            }
+            return default(T);
+        }
+        public T[] GetComponentsInParent<T>()
+        {
+            List<T> list = new List<T>();
+            for (Transform t = owner.transform; t != null; t = t.parent) list.AddRange(t.GetComponents<T>());
+            return list.ToArray();
+        }
+        public bool CompareTag(string t) { return owner.tag == t; }
+        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
+    }
+
+    public class Behaviour : Component
+    {
+        private bool enabledValue = true;
+        public bool enabled
+        {
+            get { return enabledValue; }
+            set
+            {
+                if (enabledValue == value) return;
+                enabledValue = value;
+                if (gameObject != null && gameObject.activeInHierarchy) EngineHost.EnabledChanged(this, value);
+            }
+        }
+        public bool isActiveAndEnabled { get { return enabledValue && gameObject.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout { get; set; }
+
+        public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var m = EngineHost.FindMethod(GetType(), methodName, 0);
+            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+        }
+        public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutine(this, routine); }
+        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, routine); }
+        public void StopAllCoroutines() { EngineHost.StopAllCoroutines(this); }
+
+        public void Invoke(string methodName, float time) { EngineHost.Invoke(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.Invoke(this, methodName, time, repeatRate); }
+        public void CancelInvoke() { EngineHost.CancelInvoke(this, null); }
+        public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
+        public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
+    }
+}

@@ -1,0 +1,77 @@
+// Stand-in for Unity's UI package (UnityEngine.UI, UnityEngine.EventSystems): graphics hold their
+// colour, material and sprite; nothing is drawn. Positions on screen are the canvas's pixels.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour { }
+}
+
+namespace UnityEngine
+{
+    public static class RectTransformUtility
+    {
+        // An overlay canvas (no camera) places its rects in screen pixels, so the screen point is
+        // taken into the rect's local space through the hierarchy.
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            Vector3 local = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
+            localPoint = new Vector2(local.x, local.y);
+            return true;
+        }
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local);
+            return rect.rect.Contains(local);
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : EventSystems.UIBehaviour
+    {
+        private static Material defaultMaterial;
+        private Material materialValue;
+
+        public Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public virtual Material material
+        {
+            get { return materialValue ?? (defaultMaterial ?? (defaultMaterial = new Material((Shader)null) { name = "Default UI Material" })); }
+            set { materialValue = value; }
+        }
+        public virtual Material materialForRendering { get { return material; } }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+        {
+            Color c = color;
+            c.a = alpha;
+            color = c;
+        }
+        public void SetAllDirty() { }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable { get; set; } = true;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+
+        public Sprite sprite { get; set; }
+        public Type type { get; set; }
+        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
+        public float fillAmount { get; set; } = 1f;
+        public int fillOrigin { get; set; }
+        public bool preserveAspect { get; set; }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+    }
+}
