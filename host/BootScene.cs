@@ -23,10 +23,17 @@ public static class BootScene
         "TheTrolleySolution", "DifferentPov", "NotMyProblem", "OnlyHuman", "Daredevil", "DogAndBone",
         "BrakeLever", "SelfSacrifice", "Mistery", "MeinFuture", "AG", "ANR", "CTaxi", "AC",
         "CatInTheShell", "HG", "KindaYourProblem", "LoopEternal", "MTR", "Philanthropy", "Petlover",
-        "QM", "SC", "TPS", "TTC", "TimeKiller", "TrackBuilder", "TrolleyVu", "TrolleyOPoly", "WIT", "Wet"
+        "QM", "SC", "TPS", "TTC", "TimeKiller", "TrackBuilder", "TrolleyVu", "TrolleyOPoly", "WIT", "Wet", "TTSStage"
     };
 
     public static string[] Songs = { "Title", "StageSelection", "Stage" };
+
+    /// <summary>The sound master's sounds, by the ids the game plays.</summary>
+    public static string[] Sounds =
+    {
+        "DialogueBeep", "I_Bubble", "I_CardEnter", "I_CardExit", "I_Click", "I_Confirm", "I_Error", "I_GetCard",
+        "I_Hover", "I_Link", "I_Select", "Lose", "Stage_Confirm", "Stage_Hoover", "Win"
+    };
 
     /// <summary>Gives the build's scene list and creates the boot scene's objects.</summary>
     public static void Build()
@@ -64,8 +71,40 @@ public static class BootScene
         EngineHost.SetField(loader.AddComponent<GM_SceneLoader>(), "stages", stages);
         loader.SetActive(true);
 
-        new GameObject("GM_PlayerData").AddComponent<GM_PlayerData>();
+        new GameObject("GM_GameDirector").AddComponent<GM_GameDirector>();
         new GameObject("GM_ControlManager").AddComponent<GM_ControlManager>();
+        new GameObject("GM_PauseR").AddComponent<GM_PauseR>();
+        new GameObject("Steam_AchivementManager").AddComponent<Steam_AchivementManager>();
+
+        GameObject playerData = new GameObject("GM_PlayerData");
+        playerData.SetActive(false);
+        GameObject points = new GameObject("GrayPoints", typeof(RectTransform));
+        points.transform.SetParent(playerData.transform);
+        PlayerData_GrayPointsManager grayPoints = points.AddComponent<PlayerData_GrayPointsManager>();
+        EngineHost.SetField(grayPoints, "pointsImage", points.AddComponent<UnityEngine.UI.Image>());
+        GameObject pointsText = new GameObject("Text", typeof(RectTransform));
+        pointsText.transform.SetParent(points.transform);
+        EngineHost.SetField(grayPoints, "pointsText", pointsText.AddComponent<TextMeshProUGUI>());
+        EngineHost.SetField(playerData.AddComponent<GM_PlayerData>(), "grayPoints", grayPoints);
+        playerData.SetActive(true);
+
+        GameObject sounds = new GameObject("Sound_SoundPlayer");
+        sounds.SetActive(false);
+        Sound_SoundPlayer soundPlayer = sounds.AddComponent<Sound_SoundPlayer>();
+        GMAudios[] audios = new GMAudios[Sounds.Length];
+        for (int i = 0; i < audios.Length; i++)
+        {
+            audios[i] = new GMAudios
+            {
+                id = Sounds[i],
+                volume = 1f,
+                type = Sounds[i].StartsWith("I_") ? Sound_SoundPlayer.SoundType.UI : Sound_SoundPlayer.SoundType.Sound,
+                clip = new[] { AudioClip.Create(Sounds[i], 44100, 1, 44100, false) }
+            };
+        }
+        EngineHost.SetField(soundPlayer, "useAsSoundMaster", true);
+        EngineHost.SetField(soundPlayer, "audios", audios);
+        sounds.SetActive(true);
 
         GameObject music = new GameObject("GM_MusicMaster");
         music.SetActive(false);

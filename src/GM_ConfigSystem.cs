@@ -46,6 +46,8 @@ public class GM_ConfigSystem : MonoBehaviour
         font_chinese_Trad_Bold,
         font_russian_Bold, font_ukranian_Bold;
     public enum FontTypeOG { Fancy, HandWritten }
+    //Same order as configFile.language.
+    public enum Languages { English, Spanish, Portuguese, German, French, Italian, Japanese, Korean, Chines_Simplified, Chines_Traditional, Russian, Ukranian }
     [Space(20), Header("Color Mode")] public Material UI_Material;
     private string UI_Color_InvertName = "_Invert",
         UI_Color_ColorName = "_Color";

@@ -76,7 +76,7 @@ public class TTC_PatientWaiting : MonoBehaviour
     private void OnMouseEnter()
     {
         // No hover highlight or sound while any pause state is active.
-        if (GM_PauseR.instance.pauseState != GM_PauseR.PauseState.NotPaused) {
+        if (GM_PauseR.instance.pauseState != GM_PauseR.PauseState.Unpaused) {
 
             return;
         }

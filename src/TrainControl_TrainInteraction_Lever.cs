@@ -88,7 +88,7 @@ public class TrainControl_TrainInteraction_Lever : MonoBehaviour
     #region ****** Mouse Management ******
     private void OnMouseEnter()
     {
-        if (GM_PauseR.instance.pauseState != PauseState.NORMAL) return;
+        if (GM_PauseR.instance.pauseState != GM_PauseR.PauseState.Unpaused) return;
 
         if (wasUsed) return;
         // The renderer needs a second material that holds the outline width.
@@ -107,7 +107,7 @@ public class TrainControl_TrainInteraction_Lever : MonoBehaviour
 
     private void OnMouseDown()
     {
-        if (GM_PauseR.instance.pauseState != PauseState.NORMAL) return;
+        if (GM_PauseR.instance.pauseState != GM_PauseR.PauseState.Unpaused) return;
 
         if (wasUsed)
         {
