@@ -209,8 +209,10 @@ namespace UnityEngine
         private Vector2 AnchorReference()
         {
             RectTransform p = parent as RectTransform;
+            // A root rect (a canvas) is placed by its own position.
+            if (p == null) return Vector2.zero;
             Vector2 ps = ParentSize();
-            Vector2 parentMin = p == null ? Vector2.zero : p.rect.min;
+            Vector2 parentMin = p.rect.min;
             Vector2 anchorPoint = new Vector2(Mathf.Lerp(anchorMin.x, anchorMax.x, pivot.x), Mathf.Lerp(anchorMin.y, anchorMax.y, pivot.y));
             return parentMin + Vector2.Scale(anchorPoint, ps);
         }

@@ -1,0 +1,246 @@
+using System.Linq;
+using TMPro;
+using Unity.Mathematics;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.Splines;
+using UnityEngine.UI;
+using Xunit;
+
+public class CoreTests : World
+{
+    private static readonly Vector2 ScreenCentre = new Vector2(960f, 540f);
+
+    private static RectTransform Ui(string name, Transform parent, Vector2 position, Vector2 size)
+    {
+        RectTransform rect = new GameObject(name, typeof(RectTransform)).GetComponent<RectTransform>();
+        rect.SetParent(parent, false);
+        rect.sizeDelta = size;
+        rect.anchoredPosition = position;
+        return rect;
+    }
+
+    /// <summary>A menu on a screen-sized canvas, with one button that runs the given action.</summary>
+    private static MenuContainer Menu(string id, bool start, Vector2 buttonAt, UnityAction press)
+    {
+        RectTransform canvas = Ui(id, null, ScreenCentre, new Vector2(1920f, 1080f));
+        canvas.gameObject.SetActive(false);
+        RectTransform holder = Ui("Holder", canvas, Vector2.zero, new Vector2(1920f, 1080f));
+        RectTransform button = Ui("Button", holder, buttonAt - ScreenCentre, new Vector2(200f, 80f));
+        button.gameObject.AddComponent<Image>();
+        Ui("Text", button, Vector2.zero, new Vector2(200f, 80f)).gameObject.AddComponent<TextMeshProUGUI>();
+        UnityEvent onPress = new UnityEvent();
+        onPress.AddListener(press);
+        EngineHost.SetField(button.gameObject.AddComponent<UI_Buttons>(), "itTriggers", onPress);
+        MenuContainer menu = canvas.gameObject.AddComponent<MenuContainer>();
+        menu.MenuID = id;
+        menu.feedAsStartMenu = start;
+        menu.raycaster = canvas.gameObject.AddComponent<GraphicRaycaster>();
+        EngineHost.SetField(menu, "allImages", new Image[0]);
+        canvas.gameObject.SetActive(true);
+        return menu;
+    }
+
+    private static void ClickAt(Vector2 position)
+    {
+        EngineHost.SetMousePosition(position);
+        EngineHost.Step();
+        EngineHost.Click(position);
+    }
+
+    /// <summary>
+    /// A stage scene as the hub loads it: the flow controller with its description, fader and
+    /// trolley on a straight rail.
+    /// </summary>
+    private InGameMasters_LevelFlowController StageScene()
+    {
+        string description = string.Join("\n", Enumerable.Range(0, 9).Select(i => i.ToString())
+            .Concat(Enumerable.Range(0, 12).Select(l => l + "$First line$Second line")));
+        RectTransform canvas = Ui("Canvas", null, ScreenCentre, new Vector2(1920f, 1080f));
+        canvas.gameObject.SetActive(false);
+        InGameMaster_LeveDescriptionShower shower = canvas.gameObject.AddComponent<InGameMaster_LeveDescriptionShower>();
+        EngineHost.SetField(shower, "textShower", Ui("Description", canvas, Vector2.zero, new Vector2(800f, 600f)).gameObject.AddComponent<TextMeshProUGUI>());
+        EngineHost.SetField(shower, "continuePrompt", Ui("Prompt", canvas, Vector2.zero, new Vector2(50f, 50f)).gameObject.AddComponent<Image>());
+        EngineHost.SetField(shower, "stageDescription", new TextAsset(description));
+        InGameMasters_ImageFader fader = canvas.gameObject.AddComponent<InGameMasters_ImageFader>();
+        EngineHost.SetField(fader, "fader", Ui("Fader", canvas, Vector2.zero, new Vector2(1920f, 1080f)).gameObject.AddComponent<Image>());
+
+        GameObject rail = new GameObject("Rail");
+        SplineContainer container = rail.AddComponent<SplineContainer>();
+        container.Spline.Add(new BezierKnot(new float3(0f, 0f, 0f)));
+        container.Spline.Add(new BezierKnot(new float3(0f, 0f, 100f)));
+        GameObject trolleyObject = new GameObject("Trolley");
+        trolleyObject.SetActive(false);
+        SplineAnimate engine = trolleyObject.AddComponent<SplineAnimate>();
+        engine.PlayOnAwake = false;
+        engine.Container = container;
+        engine.Duration = 10f;
+        Trolley_MovementAnimation trolley = trolleyObject.AddComponent<Trolley_MovementAnimation>();
+        EngineHost.SetField(trolley, "trainEngine", engine);
+        EngineHost.SetField(trolley, "trolley", new GameObject("Body").transform);
+        EngineHost.SetField(trolley, "speed", 1f);
+        EngineHost.SetField(trolley, "actionToTriggerOnStop", new UnityEvent());
+        Sound_SoundPlayer sound = trolleyObject.AddComponent<Sound_SoundPlayer>();
+        EngineHost.SetField(sound, "audios", new GMAudios[0]);
+        EngineHost.SetField(trolley, "sound", sound);
+        trolleyObject.SetActive(true);
+
+        InGameMasters_LevelFlowController flow = canvas.gameObject.AddComponent<InGameMasters_LevelFlowController>();
+        EngineHost.SetField(flow, "descriptionShower", shower);
+        EngineHost.SetField(flow, "imageFader", fader);
+        EngineHost.SetField(flow, "trolley", trolley);
+        canvas.gameObject.SetActive(true);
+        return flow;
+    }
+
+    /// <summary>Boots and plays the stage at the given place in the stage list, past its description.</summary>
+    private InGameMasters_LevelFlowController PlayStage(int stage)
+    {
+        Boot();
+        InGameMasters_LevelFlowController flow = null;
+        EngineHost.SceneBuilder = scene => { if (scene == BootScene.Stages[stage]) flow = StageScene(); };
+        GM_SceneLoader.instance.LoadNewScene(BootScene.Stages[stage], GM_GameDirector.GameState.Stage);
+        EngineHost.Run(1f);
+        flow.state = InGameMasters_LevelFlowController.InGameStates.InGame;
+        return flow;
+    }
+
+    [Fact]
+    public void Menus_ButtonOpensAnotherMenu_ReturnsAndLoadsScenes()
+    {
+        Boot();
+        MenuManagerBridge bridge = new GameObject("Bridge").AddComponent<MenuManagerBridge>();
+        MenuContainer main = Menu("Main", true, new Vector2(300f, 300f), () => bridge._0_OpenMenu("Options"));
+        bool pressed = false;
+        MenuContainer options = Menu("Options", false, new Vector2(900f, 300f), () => pressed = true);
+        EngineHost.Step();
+        Assert.False(options.transform.Find("Holder").gameObject.activeSelf);
+
+        ClickAt(new Vector2(300f, 300f));
+        EngineHost.Run(1f);
+        Assert.True(options.transform.Find("Holder").gameObject.activeSelf);
+        Assert.False(main.transform.Find("Holder").gameObject.activeSelf);
+        Assert.Equal(1f, options.GetComponentInChildren<Image>().color.a);
+
+        ClickAt(new Vector2(900f, 300f));
+        Assert.True(pressed);
+        GM_ControlManager.instance.ReturnToPreviusMenu(null);
+        EngineHost.Run(1f);
+        Assert.True(main.transform.Find("Holder").gameObject.activeSelf);
+        Assert.False(options.transform.Find("Holder").gameObject.activeSelf);
+
+        bridge._2_LoadTitleScreen();
+        EngineHost.Run(1f);
+        Assert.Equal("000_TitleScreen", SceneManager.GetActiveScene().name);
+        Assert.Equal(GM_GameDirector.GameState.TitleScreen, GM_GameDirector.instance.gameState);
+        bridge._2_LoadScene();
+        EngineHost.Run(1f);
+        Assert.Equal("000_StageSelection", SceneManager.GetActiveScene().name);
+        Assert.Equal(GM_GameDirector.GameState.StageSelect, GM_GameDirector.instance.gameState);
+        bridge._1_QuitGame();
+        Assert.True(EngineHost.QuitRequested);
+    }
+
+    [Fact]
+    public void Pause_StopsFlowAndActions_AndTheStageCannotFinish()
+    {
+        InGameMasters_LevelFlowController flow = PlayStage(0);
+        GameObject blocker = new GameObject("Blocker");
+        Make<TMathP_Blockerer>("Pauser", ("ilBlockerino", blocker));
+        EngineHost.Step();
+        float played = GM_PlayerData.instance.savedData.gameTime;
+
+        EngineHost.SetKey(KeyCode.Escape, true);
+        EngineHost.Step();
+        EngineHost.SetKey(KeyCode.Escape, false);
+        Assert.Equal(GM_PauseR.PauseState.Paused, GM_PauseR.instance.pauseState);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(blocker.activeSelf);
+        flow.FinishStageAndSaveGame();
+        EngineHost.Run(1f);
+        Assert.Equal(BootScene.Stages[0], SceneManager.GetActiveScene().name);
+        Assert.Equal(InGameMasters_LevelFlowController.InGameStates.PausedGame, flow.state);
+
+        GM_PauseR.instance._SwitchPause();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(blocker.activeSelf);
+        Assert.Equal(InGameMasters_LevelFlowController.InGameStates.InGame, flow.state);
+        EngineHost.Run(1f);
+        Assert.True(GM_PlayerData.instance.savedData.gameTime > played + 0.9f);
+    }
+
+    [Fact]
+    public void StageFlow_DescriptionThenPlay_OutcomeSavedAndHubLoads()
+    {
+        Boot();
+        InGameMasters_LevelFlowController flow = null;
+        EngineHost.SceneBuilder = scene => { if (scene == BootScene.Stages[0]) flow = StageScene(); };
+        GM_SceneLoader.instance.LoadNewScene(BootScene.Stages[0], GM_GameDirector.GameState.Stage);
+        EngineHost.Run(1.5f);
+        Assert.Equal(InGameMasters_LevelFlowController.InGameStates.Description_TextFadeIN, flow.state);
+        Assert.Equal(0f, GM_PlayerData.instance.savedData.gameTime);
+
+        EngineHost.Click(ScreenCentre);
+        Assert.Equal(InGameMasters_LevelFlowController.InGameStates.Description_WaitingForPlayerInput, flow.state);
+        EngineHost.Click(ScreenCentre);
+        EngineHost.Run(1f);
+        Assert.Equal(InGameMasters_LevelFlowController.InGameStates.InGame, flow.state);
+        SplineAnimate engine = Object.FindObjectOfType<SplineAnimate>();
+        EngineHost.Run(2f);
+        Assert.True(engine.ElapsedTime > 1.5f);
+        Assert.True(GM_PlayerData.instance.savedData.gameTime > 1.5f);
+
+        GM_PlayerData.instance.SetHasPlayerDidSomething();
+        flow.GivePlayerPoints();
+        flow.FinishStageAndSaveGame();
+        EngineHost.Run(1f);
+        Assert.Equal("000_StageSelection", SceneManager.GetActiveScene().name);
+        PlayerSavedData saved = GM_SaveSystem.LoadSaveFile();
+        Assert.True(saved.stageData[0].actionUnlocked);
+        Assert.False(saved.stageData[0].inactionUnlocked);
+        Assert.True(saved.stageData[0].wasStagePlayedOnceAtleast);
+        Assert.True(saved.stageData[1].isStageUnlocked);
+        Assert.Equal(1, saved.points);
+        Assert.Equal(1, GM_PlayerData.instance.stagesJustUnlocked);
+    }
+
+    [Fact]
+    public void SaveData_ReloadsAcrossRuns_PityAfterFails_DeleteStartsOver_Stats()
+    {
+        InGameMasters_LevelFlowController flow = PlayStage(2);
+        flow.GivePittyPointsActionStage();
+        flow.GivePittyPointsActionStage();
+        Assert.False(GM_PlayerData.instance.savedData.stageData[2].inactionUnlocked);
+        flow.GivePittyPointsActionStage();
+        Assert.True(GM_PlayerData.instance.savedData.stageData[2].inactionUnlocked);
+        Assert.True(GM_PlayerData.instance.savedData.stageData[3].isStageUnlocked);
+        flow.GivePlayerPointsActionStage();
+        Assert.True(GM_PlayerData.instance.savedData.stageData[2].actionUnlocked);
+        GM_PlayerData.instance.AddToKillCount();
+        GM_PlayerData.instance.AddToKillCount();
+        GM_PlayerData.instance.SetCardAndSave(4);
+        GM_PlayerData.instance.savedData.gameTime = 3725f;
+        GM_PlayerData.instance.SaveThegame();
+
+        EngineHost.Reset();
+        ClearSingletons();
+        EngineHost.PersistentDataPath = dataPath;
+        Boot();
+        Assert.Equal(3, GM_PlayerData.instance.savedData.stageData[2].numberOfFails);
+        Assert.Equal(2, GM_PlayerData.instance.savedData.points);
+        Assert.True(GM_PlayerData.instance.GetIfCardIsUnlocked(4));
+        TextMeshProUGUI[] texts = Enumerable.Range(0, 4).Select(i => Make<TextMeshProUGUI>("Stat" + i)).ToArray();
+        GameObject babyKiller = new GameObject("BabyKiller");
+        Make<Credits_PlayerStatsShower>("Stats", ("gameTimeShower", texts[0]), ("casualtiesShower", texts[1]),
+            ("stageBeatenShower", texts[2]), ("cardsCollectedShower", texts[3]), ("babyKillerShower", babyKiller));
+        EngineHost.Step();
+        Assert.Equal(new[] { "1:02:05", "2", "1/32", "1/20" }, texts.Select(t => t.text));
+        Assert.False(babyKiller.activeSelf);
+
+        new GameObject("Bridge").AddComponent<MenuSettingsBridge>()._DeleteSavedData();
+        Assert.Equal(0, GM_SaveSystem.LoadSaveFile().points);
+        Assert.False(GM_PlayerData.instance.GetIfStageIsUnlocked(3));
+        Assert.True(GM_PlayerData.instance.GetIfStageIsUnlocked(0));
+    }
+}
