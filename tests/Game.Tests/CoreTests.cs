@@ -243,4 +243,167 @@ public class CoreTests : World
         Assert.False(GM_PlayerData.instance.GetIfStageIsUnlocked(3));
         Assert.True(GM_PlayerData.instance.GetIfStageIsUnlocked(0));
     }
+
+    private static SplineContainer Rail(string name, float x)
+    {
+        SplineContainer rail = new GameObject(name).AddComponent<SplineContainer>();
+        rail.Spline.Add(new BezierKnot(new float3(x, 0f, 0f)));
+        rail.Spline.Add(new BezierKnot(new float3(x, 0f, 100f)));
+        return rail;
+    }
+
+    private static SplineAnimate Engine(SplineContainer rail)
+    {
+        GameObject trolley = new GameObject("Trolley");
+        trolley.SetActive(false);
+        SplineAnimate engine = trolley.AddComponent<SplineAnimate>();
+        engine.PlayOnAwake = false;
+        engine.Container = rail;
+        engine.Duration = 10f;
+        return engine;
+    }
+
+    private static LevelSelect_TrolleyStation Station(int index)
+    {
+        GameObject go = new GameObject("Station");
+        go.SetActive(false);
+        LevelSelect_TrolleyStation station = go.AddComponent<LevelSelect_TrolleyStation>();
+        station.sceneIndex = index;
+        GameObject flag = new GameObject("Flag");
+        Transform stop = new GameObject("Stop").transform;
+        stop.position = new Vector3(index * 10f, 0f, 50f);
+        MeshRenderer rendo = go.AddComponent<MeshRenderer>();
+        rendo.materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+        foreach (var (field, value) in new (string, object)[] { ("positionForTrolley", stop), ("rail", Rail("Rail" + index, index * 10f)),
+            ("rendo", rendo), ("flag_Half_Full", new Texture[] { new Texture(), new Texture(), new Texture() }),
+            ("flagRendo", flag.AddComponent<MeshRenderer>()), ("flagGO", flag), ("flagAnim", flag.AddComponent<Animator>()),
+            ("scaleCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)) })
+        {
+            EngineHost.SetField(station, field, value);
+        }
+        go.SetActive(true);
+        return station;
+    }
+
+    [Fact]
+    public void Hub_LockedStationsHide_NewOneGrowsIn_ClickRidesToTheStage()
+    {
+        Boot();
+        GM_PlayerData.instance.savedData.stageData[0].actionUnlocked = true;
+        GM_PlayerData.instance.savedData.stageData[1].isStageUnlocked = true;
+        GM_PlayerData.instance.stagesJustUnlocked = 1;
+        LevelSelect_TrolleyStation[] stations = null;
+        TextMeshPro billboard = null;
+        EngineHost.SceneBuilder = scene =>
+        {
+            if (scene != "000_StageSelection") return;
+            SplineAnimate engine = Engine(Rail("Entry", 0f));
+            Trolley_MovementAnimation sway = engine.gameObject.AddComponent<Trolley_MovementAnimation>();
+            EngineHost.SetField(sway, "trolley", new GameObject("Body").transform);
+            EngineHost.SetField(sway, "loopSound", engine.gameObject.AddComponent<AudioSource>());
+            engine.gameObject.SetActive(true);
+            billboard = Make<TextMeshPro>("Billboard");
+            Make<LevelSelect_BilboardFeedback>("Feedback", ("stageDisplay", billboard));
+            AnimationCurve linear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            Make<LevelSelect_Manager>("Hub", ("trolley", engine), ("trolleySway", sway), ("arriveCurve", linear),
+                ("movementCurve", linear), ("multiplierCurve", linear), ("buttons", new GameObject[0]));
+            stations = Enumerable.Range(0, 3).Select(Station).ToArray();
+        };
+        GM_SceneLoader.instance.GoToStageSelection();
+        EngineHost.Run(0.2f);
+        Assert.True(stations[0].gameObject.activeSelf);
+        Assert.False(stations[2].gameObject.activeSelf);
+        Assert.Equal(Vector3.zero, stations[1].transform.localScale);
+        Assert.Equal(Texture2DOf(stations[0], 1), EngineHost.GetField<Renderer>(stations[0], "flagRendo").material.mainTexture);
+        EngineHost.Run(1.5f);
+        Assert.Equal(Vector3.one, stations[1].transform.localScale);
+
+        EngineHost.Send(stations[1].gameObject, "OnMouseEnter");
+        Assert.Equal("Different Point of View", billboard.text);
+        EngineHost.Send(stations[1].gameObject, "OnMouseDown");
+        EngineHost.Run(2f);
+        Assert.Equal("000_StageSelection", SceneManager.GetActiveScene().name);
+        SplineAnimate trolley = Object.FindObjectOfType<SplineAnimate>();
+        Assert.Equal(EngineHost.GetField<SplineContainer>(stations[1], "rail"), trolley.Container);
+        Assert.Equal(40f, trolley.transform.position.z, 0);
+        EngineHost.Run(1f);
+        Assert.Equal(BootScene.Stages[1], SceneManager.GetActiveScene().name);
+        Assert.Equal(GM_GameDirector.GameState.Stage, GM_GameDirector.instance.gameState);
+    }
+
+    private static Texture Texture2DOf(LevelSelect_TrolleyStation station, int index)
+    {
+        return EngineHost.GetField<Texture[]>(station, "flag_Half_Full")[index];
+    }
+
+    /// <summary>A single-use lever that switches the trolley to rail B.</summary>
+    private static (TrainControl_TrainInteraction_Lever lever, SplineAnimate engine, SplineContainer railB) Lever(bool multiUse)
+    {
+        SplineContainer railA = Rail("A", 0f), railB = Rail("B", 5f);
+        SplineAnimate engine = Engine(railA);
+        engine.gameObject.SetActive(true);
+        TrainControl_RailSwitcher switcher = Make<TrainControl_RailSwitcher>("Switcher", ("trainEngine", engine), ("railA", railA), ("railB", railB));
+        UnityEvent actions = new UnityEvent();
+        actions.AddListener(switcher.ChangeRail);
+        AudioSource source = new GameObject("Source").AddComponent<AudioSource>();
+        source.clip = AudioClip.Create("Lever", 44100, 1, 44100, false);
+        MeshRenderer rendo = new GameObject("LeverMesh").AddComponent<MeshRenderer>();
+        rendo.materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+        Transform left = new GameObject("Left").transform, right = new GameObject("Right").transform;
+        right.rotation = Quaternion.Euler(0f, 0f, 60f);
+        TrainControl_TrainInteraction_Lever lever = Make<TrainControl_TrainInteraction_Lever>("Lever", ("multiUse", multiUse),
+            ("actions", actions), ("onHover", new UnityEvent()), ("onExit", new UnityEvent()), ("lever", new GameObject("Handle").transform),
+            ("leverPositions", new[] { left, right }), ("rendo", rendo), ("source", source),
+            ("moveLeverCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)), ("stuckLeverCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)));
+        return (lever, engine, railB);
+    }
+
+    [Fact]
+    public void Lever_SwingsSwitchesRailAndMarksAction_SingleUseActsOnce()
+    {
+        InGameMasters_LevelFlowController flow = PlayStage(0);
+        var (lever, engine, railB) = Lever(false);
+        engine.ElapsedTime = 3f;
+        EngineHost.Step();
+
+        EngineHost.Send(lever.gameObject, "OnMouseDown");
+        Assert.Equal(railB, engine.Container);
+        Assert.Equal(5f, engine.transform.position.x, 3);
+        Assert.Equal(30f, engine.transform.position.z, 1);
+        EngineHost.Run(1f);
+        Transform handle = EngineHost.GetField<Transform>(lever, "lever");
+        Assert.Equal(60f, handle.eulerAngles.z, 1);
+
+        engine.Container = null;
+        EngineHost.Send(lever.gameObject, "OnMouseDown");
+        Assert.Null(engine.Container);
+        flow.GivePlayerPoints();
+        Assert.True(GM_PlayerData.instance.savedData.stageData[0].actionUnlocked);
+    }
+
+    [Fact]
+    public void Lever_LockedByTheTrolleysTrigger_AndIgnoredWhilePaused()
+    {
+        PlayStage(0);
+        var (lever, engine, railB) = Lever(true);
+        TrainControl_TrainInteraction_Lever_Trigger trigger = Make<TrainControl_TrainInteraction_Lever_Trigger>("Trigger", ("leverScript", lever));
+        GM_PauseR.instance._Pause();
+        EngineHost.Send(lever.gameObject, "OnMouseDown");
+        Assert.NotEqual(railB, engine.Container);
+        GM_PauseR.instance._UnPause();
+
+        // A multi-use lever is never locked; only the trolley locks a single-use one.
+        EngineHost.Send(trigger.gameObject, "OnTriggerEnter", engine.gameObject.AddComponent<BoxCollider>());
+        EngineHost.Send(lever.gameObject, "OnMouseDown");
+        Assert.Equal(railB, engine.Container);
+
+        var single = Lever(false);
+        TrainControl_TrainInteraction_Lever_Trigger lockTrigger = Make<TrainControl_TrainInteraction_Lever_Trigger>("Trigger", ("leverScript", single.lever));
+        GameObject passer = new GameObject("Passer");
+        EngineHost.Send(lockTrigger.gameObject, "OnTriggerEnter", passer.AddComponent<BoxCollider>());
+        single.engine.tag = "Trolley";
+        EngineHost.Send(lockTrigger.gameObject, "OnTriggerEnter", single.engine.gameObject.AddComponent<BoxCollider>());
+        EngineHost.Send(single.lever.gameObject, "OnMouseDown");
+        Assert.NotEqual(single.railB, single.engine.Container);
+    }
 }
