@@ -406,4 +406,24 @@ public class CoreTests : World
         EngineHost.Send(single.lever.gameObject, "OnMouseDown");
         Assert.NotEqual(single.railB, single.engine.Container);
     }
+
+    [Fact]
+    public void Progress_RepeatedOutcomeGivesNothingNew_InactionFollowsItsOwnUnlock()
+    {
+        InGameMasters_LevelFlowController flow = PlayStage(4);
+        StageLoadInfo info = GM_SceneLoader.instance.GetStageInfo(4);
+        info.inaction_Unlocks = BootScene.Stages[9];
+        flow.GivePlayerPoints();
+        Assert.True(GM_PlayerData.instance.savedData.stageData[4].inactionUnlocked);
+        Assert.False(GM_PlayerData.instance.savedData.stageData[4].actionUnlocked);
+        Assert.Equal(9, GM_PlayerData.instance.stagesJustUnlocked);
+        Assert.False(GM_PlayerData.instance.GetIfStageIsUnlocked(5));
+
+        GM_PlayerData.instance.stagesJustUnlocked = -80085;
+        flow.GivePlayerPoints();
+        Assert.Equal(1, GM_PlayerData.instance.savedData.points);
+        Assert.Equal(-80085, GM_PlayerData.instance.stagesJustUnlocked);
+        Assert.Equal(1, GM_PlayerData.instance.GetHowManyStagesHasBeaten());
+        Assert.False(GM_PlayerData.instance.GetIfGameWasBeaten());
+    }
 }
