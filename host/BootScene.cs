@@ -88,6 +88,10 @@ public static class BootScene
         EngineHost.SetField(playerData.AddComponent<GM_PlayerData>(), "grayPoints", grayPoints);
         playerData.SetActive(true);
 
+        new GameObject("Steam_LeaderboardManager").AddComponent<Steam_LeaderboardManager>();
+        new GameObject("Steam_Leaderboard_GlobalDesitions_Manager").AddComponent<Steam_Leaderboard_GlobalDesitions_Manager>();
+        new GameObject("DLC_CheckForDLC").AddComponent<DLC_CheckForDLC>();
+
         GameObject sounds = new GameObject("Sound_SoundPlayer");
         sounds.SetActive(false);
         Sound_SoundPlayer soundPlayer = sounds.AddComponent<Sound_SoundPlayer>();

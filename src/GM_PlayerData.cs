@@ -19,6 +19,7 @@ public class GM_PlayerData : MonoBehaviour
     [Header("VIP Lever")]
     public bool playerHasVipLever;
     public bool useVIPLever;
+    private uint vipLeverAppID = 3550600;
 
     [Space(10)]
     [SerializeField] private PlayerData_GrayPointsManager grayPoints;
@@ -225,6 +226,14 @@ public class GM_PlayerData : MonoBehaviour
     #endregion
 
     #region VIP Lever
+    /// <summary>
+    /// Asks Steam whether the player owns the VIP lever add-on.
+    /// </summary>
+    public bool CheckForVipLeverDLC()
+    {
+        playerHasVipLever = SteamManager.Initialized && Steamworks.SteamApps.BIsDlcInstalled(new Steamworks.AppId_t(vipLeverAppID));
+        return playerHasVipLever;
+    }
     /// <summary>
     /// The settings' row for the lever choice: 0 for the normal lever, 1 for the VIP one.
     /// </summary>

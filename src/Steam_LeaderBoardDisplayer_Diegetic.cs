@@ -29,7 +29,7 @@ public class Steam_LeaderboardDisplayer_Diegetic : MonoBehaviour, I_GetLeaderboa
             // The font is picked from the user name before the text is set, so the name renders in
             // a font that fits it.
             displayers[i].name.font = 
-                GM_ConfigSystem.instance.GetRightFonf_SpecificText(userName);
+                GM_ConfigSystem.instance.GetRightFonf_SpecificText(userName, true);
             displayers[i].name.text = userName;
 
             displayers[i].time.text =

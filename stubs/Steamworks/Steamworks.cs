@@ -1,5 +1,6 @@
 // Stand-in for Steamworks.NET (Steamworks): achievements kept in memory for the run.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Steamworks
 {
@@ -39,5 +40,202 @@ namespace Steamworks
             StoreCount++;
             return true;
         }
+
+        #region Leaderboards
+        public static SteamAPICall_t FindLeaderboard(string pchLeaderboardName)
+        {
+            int i = SteamStandIn.boards.FindIndex(b => b.name == pchLeaderboardName);
+            return SteamStandIn.Answer(new LeaderboardFindResult_t
+            {
+                m_hSteamLeaderboard = new SteamLeaderboard_t { m_SteamLeaderboard = (ulong)(i + 1) },
+                m_bLeaderboardFound = (byte)(i < 0 ? 0 : 1)
+            });
+        }
+        public static SteamAPICall_t FindOrCreateLeaderboard(string pchLeaderboardName, ELeaderboardSortMethod eLeaderboardSortMethod, ELeaderboardDisplayType eLeaderboardDisplayType)
+        {
+            if (!SteamStandIn.boards.Exists(b => b.name == pchLeaderboardName))
+            {
+                SteamStandIn.boards.Add(new SteamStandIn.Board { name = pchLeaderboardName, sort = eLeaderboardSortMethod });
+            }
+            return FindLeaderboard(pchLeaderboardName);
+        }
+        private static SteamStandIn.Board Board(SteamLeaderboard_t h)
+        {
+            int i = (int)h.m_SteamLeaderboard - 1;
+            return i >= 0 && i < SteamStandIn.boards.Count ? SteamStandIn.boards[i] : null;
+        }
+        public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
+        {
+            SteamStandIn.Board b = Board(hSteamLeaderboard);
+            if (b == null) return SteamStandIn.Answer(new LeaderboardScoreUploaded_t { m_bSuccess = 0, m_hSteamLeaderboard = hSteamLeaderboard });
+            bool better = !b.scores.TryGetValue(SteamStandIn.user, out int old)
+                || eLeaderboardUploadScoreMethod != ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest
+                || (b.sort == ELeaderboardSortMethod.k_ELeaderboardSortMethodAscending ? nScore < old : nScore > old);
+            if (better) b.scores[SteamStandIn.user] = nScore;
+            int rank = SteamStandIn.Ranked(b).FindIndex(p => p.Key == SteamStandIn.user) + 1;
+            return SteamStandIn.Answer(new LeaderboardScoreUploaded_t { m_bSuccess = 1, m_hSteamLeaderboard = hSteamLeaderboard, m_nScore = nScore, m_nGlobalRankNew = rank });
+        }
+        public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardDataRequest eLeaderboardDataRequest, int nRangeStart, int nRangeEnd)
+        {
+            SteamStandIn.Board b = Board(hSteamLeaderboard);
+            var ranked = b == null ? new List<KeyValuePair<ulong, int>>() : SteamStandIn.Ranked(b);
+            var entries = new List<LeaderboardEntry_t>();
+            for (int i = 0; i < ranked.Count; i++)
+            {
+                int rank = i + 1;
+                if (eLeaderboardDataRequest == ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal && (rank < nRangeStart || rank > nRangeEnd)) continue;
+                entries.Add(new LeaderboardEntry_t { m_steamIDUser = new CSteamID(ranked[i].Key), m_nGlobalRank = rank, m_nScore = ranked[i].Value });
+            }
+            return Downloaded(hSteamLeaderboard, entries);
+        }
+        public static SteamAPICall_t DownloadLeaderboardEntriesForUsers(SteamLeaderboard_t hSteamLeaderboard, CSteamID[] prgUsers, int cUsers)
+        {
+            SteamStandIn.Board b = Board(hSteamLeaderboard);
+            var ranked = b == null ? new List<KeyValuePair<ulong, int>>() : SteamStandIn.Ranked(b);
+            var entries = new List<LeaderboardEntry_t>();
+            for (int i = 0; i < ranked.Count; i++)
+            {
+                if (System.Array.Exists(prgUsers, u => u.m_SteamID == ranked[i].Key))
+                    entries.Add(new LeaderboardEntry_t { m_steamIDUser = new CSteamID(ranked[i].Key), m_nGlobalRank = i + 1, m_nScore = ranked[i].Value });
+            }
+            return Downloaded(hSteamLeaderboard, entries);
+        }
+        private static SteamAPICall_t Downloaded(SteamLeaderboard_t h, List<LeaderboardEntry_t> entries)
+        {
+            SteamStandIn.downloads.Add(entries);
+            return SteamStandIn.Answer(new LeaderboardScoresDownloaded_t
+            {
+                m_hSteamLeaderboard = h,
+                m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t { m_SteamLeaderboardEntries = (ulong)SteamStandIn.downloads.Count },
+                m_cEntryCount = entries.Count
+            });
+        }
+        public static bool GetDownloadedLeaderboardEntry(SteamLeaderboardEntries_t hSteamLeaderboardEntries, int index, out LeaderboardEntry_t pLeaderboardEntry, int[] pDetails, int cDetailsMax)
+        {
+            int d = (int)hSteamLeaderboardEntries.m_SteamLeaderboardEntries - 1;
+            bool ok = d >= 0 && d < SteamStandIn.downloads.Count && index >= 0 && index < SteamStandIn.downloads[d].Count;
+            pLeaderboardEntry = ok ? SteamStandIn.downloads[d][index] : default(LeaderboardEntry_t);
+            return ok;
+        }
+        #endregion
+    }
+}
+
+namespace Steamworks
+{
+    public struct SteamAPICall_t { public ulong m_SteamAPICall; }
+    public struct SteamLeaderboard_t { public ulong m_SteamLeaderboard; }
+    public struct SteamLeaderboardEntries_t { public ulong m_SteamLeaderboardEntries; }
+    public struct CSteamID { public ulong m_SteamID; public CSteamID(ulong id) { m_SteamID = id; } }
+    public struct AppId_t { public uint m_AppId; public AppId_t(uint id) { m_AppId = id; } }
+
+    public enum ELeaderboardSortMethod { k_ELeaderboardSortMethodNone, k_ELeaderboardSortMethodAscending, k_ELeaderboardSortMethodDescending }
+    public enum ELeaderboardDisplayType { k_ELeaderboardDisplayTypeNone, k_ELeaderboardDisplayTypeNumeric, k_ELeaderboardDisplayTypeTimeSeconds, k_ELeaderboardDisplayTypeTimeMilliSeconds }
+    public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodNone, k_ELeaderboardUploadScoreMethodKeepBest, k_ELeaderboardUploadScoreMethodForceUpdate }
+    public enum ELeaderboardDataRequest { k_ELeaderboardDataRequestGlobal, k_ELeaderboardDataRequestGlobalAroundUser, k_ELeaderboardDataRequestFriends, k_ELeaderboardDataRequestUsers }
+
+    public struct LeaderboardFindResult_t { public SteamLeaderboard_t m_hSteamLeaderboard; public byte m_bLeaderboardFound; }
+    public struct LeaderboardScoreUploaded_t { public byte m_bSuccess; public SteamLeaderboard_t m_hSteamLeaderboard; public int m_nScore; public int m_nGlobalRankNew; }
+    public struct LeaderboardScoresDownloaded_t { public SteamLeaderboard_t m_hSteamLeaderboard; public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries; public int m_cEntryCount; }
+    public struct LeaderboardEntry_t { public CSteamID m_steamIDUser; public int m_nGlobalRank; public int m_nScore; public int m_cDetails; }
+
+    /// <summary>
+    /// A call's result. The stand-in has every answer at once, so Set hands it over straight away.
+    /// </summary>
+    public sealed class CallResult<T>
+    {
+        public delegate void APIDispatchDelegate(T param, bool bIOFailure);
+        private readonly APIDispatchDelegate func;
+        private CallResult(APIDispatchDelegate func) { this.func = func; }
+        public static CallResult<T> Create(APIDispatchDelegate func = null) { return new CallResult<T>(func); }
+        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
+        {
+            object result = SteamStandIn.TakeResult(hAPICall);
+            (func ?? this.func)?.Invoke(result is T t ? t : default(T), !(result is T));
+        }
+    }
+
+    /// <summary>
+    /// The host's part of the Steam stand-in: the signed-in player, the players known to it, the
+    /// leaderboards and the call results waiting to be handed over. Nothing is owned: only a test's
+    /// own call may set an add-on as owned.
+    /// </summary>
+    public static class SteamStandIn
+    {
+        internal class Board
+        {
+            public string name;
+            public ELeaderboardSortMethod sort;
+            public Dictionary<ulong, int> scores = new Dictionary<ulong, int>();
+        }
+        internal static readonly List<Board> boards = new List<Board>();
+        internal static readonly Dictionary<ulong, string> players = new Dictionary<ulong, string>();
+        internal static readonly HashSet<uint> ownedApps = new HashSet<uint>();
+        internal static readonly List<List<LeaderboardEntry_t>> downloads = new List<List<LeaderboardEntry_t>>();
+        private static readonly Dictionary<ulong, object> results = new Dictionary<ulong, object>();
+        private static ulong nextCall = 1;
+        internal static ulong user;
+
+        public static void Reset()
+        {
+            boards.Clear();
+            players.Clear();
+            ownedApps.Clear();
+            downloads.Clear();
+            results.Clear();
+            SignIn(76561190000000001UL, "Player");
+            SteamUserStats.ResetInMemoryStats();
+        }
+        /// <summary>Who is signed in; their scores are the ones uploaded.</summary>
+        public static void SignIn(ulong steamId, string personaName)
+        {
+            user = steamId;
+            players[steamId] = personaName;
+        }
+        public static void SetAppOwned(uint appId, bool owned)
+        {
+            if (owned) ownedApps.Add(appId); else ownedApps.Remove(appId);
+        }
+
+        internal static SteamAPICall_t Answer(object result)
+        {
+            ulong id = nextCall++;
+            results[id] = result;
+            return new SteamAPICall_t { m_SteamAPICall = id };
+        }
+        internal static object TakeResult(SteamAPICall_t call)
+        {
+            results.TryGetValue(call.m_SteamAPICall, out object r);
+            results.Remove(call.m_SteamAPICall);
+            return r;
+        }
+        internal static List<KeyValuePair<ulong, int>> Ranked(Board b)
+        {
+            var list = new List<KeyValuePair<ulong, int>>(b.scores);
+            list.Sort((x, y) => b.sort == ELeaderboardSortMethod.k_ELeaderboardSortMethodAscending ? x.Value.CompareTo(y.Value) : y.Value.CompareTo(x.Value));
+            return list;
+        }
+
+        static SteamStandIn() { Reset(); }
+    }
+
+    public static class SteamFriends
+    {
+        public static string GetPersonaName() { return SteamStandIn.players[SteamStandIn.user]; }
+        public static string GetFriendPersonaName(CSteamID steamIDFriend)
+        {
+            return SteamStandIn.players.TryGetValue(steamIDFriend.m_SteamID, out string n) ? n : "[unknown]";
+        }
+    }
+
+    public static class SteamUser
+    {
+        public static CSteamID GetSteamID() { return new CSteamID(SteamStandIn.user); }
+    }
+
+    public static class SteamApps
+    {
+        public static bool BIsDlcInstalled(AppId_t appID) { return SteamStandIn.ownedApps.Contains(appID.m_AppId); }
+        public static bool BIsSubscribedApp(AppId_t appID) { return SteamStandIn.ownedApps.Contains(appID.m_AppId); }
     }
 }

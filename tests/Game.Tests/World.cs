@@ -17,6 +17,7 @@ public abstract class World : IDisposable
     protected World()
     {
         EngineHost.Reset();
+        Steamworks.SteamStandIn.Reset();
         EngineHost.Log = TextWriter.Null;
         ClearSingletons();
         EngineHost.PersistentDataPath = dataPath;
