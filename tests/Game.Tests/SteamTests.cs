@@ -2,6 +2,7 @@ using System.Linq;
 using Steamworks;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class SteamTests : World
@@ -67,27 +68,47 @@ public class SteamTests : World
         Assert.Equal(GM_ConfigSystem.instance.font_russian_Bold, slots[1].name.font);
     }
 
+    private static T Pack<T>(int stage, params (string, object)[] fields) where T : Component
+    {
+        return Make<T>("Pack" + stage, new (string, object)[] { ("stageID", stage), ("stageName", Make<TextMeshProUGUI>("Name")),
+            ("filler", Make<Image>("Filler")) }.Concat(fields).ToArray());
+    }
+
     [Fact]
-    public void DecisionStatistics_GlobalShareAndPersonalEntries_AndThePlayersName()
+    public void DecisionStatistics_GlobalShareAndPersonalEntriesShown_AndThePlayersName()
     {
         Boot();
-        Steam_Leaderboard_ForGlobalLeaderboardWriter writer = Make<Steam_Leaderboard_ForGlobalLeaderboardWriter>("Writer", ("leaderboardID", "002"));
-        EngineHost.Step();
-        foreach (var (id, did) in new[] { (2UL, true), (3UL, false), (4UL, false), (1UL, true) })
+        GM_PlayerData.instance.savedData.stageData[0].actionUnlocked = true;
+        GM_PlayerData.instance.savedData.stageData[1].inactionUnlocked = true;
+        foreach (var (board, votes) in new[] { ("001", new[] { true, false, true }), ("002", new[] { false, false, false }) })
         {
-            SteamStandIn.SignIn(76561190000000000UL + id, "P" + id);
-            writer.WriteEntry(did);
+            Steam_Leaderboard_ForGlobalLeaderboardWriter writer = Make<Steam_Leaderboard_ForGlobalLeaderboardWriter>("Writer", ("leaderboardID", board));
+            EngineHost.Step();
+            for (int p = votes.Length; p >= 1; p--)
+            {
+                SteamStandIn.SignIn(76561190000000000UL + (ulong)p, "P" + p);
+                writer.WriteEntry(votes[p - 1]);
+            }
         }
-        Steam_Leaderboard_ForGlobalLeaderboardWriter first = Make<Steam_Leaderboard_ForGlobalLeaderboardWriter>("Writer", ("leaderboardID", "001"));
-        EngineHost.Step();
-        first.WriteEntry(false);
 
-        float[] shares = null;
-        Steam_Leaderboard_GlobalDesitions_Manager.instance.GetPercentages(new[] { "001", "002", "003" }, 3, p => shares = p);
-        Assert.Equal(new[] { 0f, 50f, 50f }, shares);
-        int[] mine = null;
-        Steam_Leaderboard_GlobalDesitions_Manager.instance.GetPlayerEntries(new[] { "001", "002", "003" }, 3, s => mine = s);
-        Assert.Equal(new[] { 0, 1 }, mine);
+        Steam_GlobalDesition_Pack[] global = Enumerable.Range(0, 3).Select(i => Pack<Steam_GlobalDesition_Pack>(i,
+            ("percentages", new[] { Make<TextMeshProUGUI>("Did"), Make<TextMeshProUGUI>("Didnt") }), ("fillBase", Make<Image>("Base")),
+            ("fillCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)))).ToArray();
+        GameObject menuButton = new GameObject("Button");
+        Steam_GlobalDesition_Shower shower = Make<Steam_GlobalDesition_Shower>("Global", ("loading", new GameObject("Loading")),
+            ("menuButton", menuButton), ("allShowers", global));
+        Steam_PersonalDesition_Pack[] personal = Enumerable.Range(0, 3).Select(i => Pack<Steam_PersonalDesition_Pack>(i)).ToArray();
+        Make<Steam_PersonalDesition_Shower>("Personal", ("loading", new GameObject("Loading")), ("allShowers", personal));
+        EngineHost.Run(0.1f);
+        Assert.True(menuButton.activeSelf);
+        shower._0_ShowData();
+        EngineHost.Run(3.5f);
+
+        Assert.Equal("The Trolley Problem", EngineHost.GetField<TextMeshProUGUI>(global[0], "stageName").text);
+        Assert.Equal(new[] { "67%", "34%", "0%", "100%" }, global.Take(2).SelectMany(g => EngineHost.GetField<TextMeshProUGUI[]>(g, "percentages")).Select(t => t.text));
+        Assert.False(global[2].gameObject.activeSelf);
+        Assert.Equal(new[] { 0, 1 }, personal.Take(2).Select(p => EngineHost.GetField<Image>(p, "filler").fillOrigin));
+        Assert.False(personal[2].gameObject.activeSelf);
 
         TextMeshProUGUI[] texts = { Make<TextMeshProUGUI>("A"), Make<TextMeshProUGUI>("B") };
         Make<Steam_NameGetter>("Name", ("texts", texts));

@@ -2,7 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using TMPro;
+using Unity.Mathematics;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Splines;
+using UnityEngine.UI;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -48,6 +53,143 @@ public abstract class World : IDisposable
         foreach (var (field, value) in fields) EngineHost.SetField(c, field, value);
         go.SetActive(true);
         return c;
+    }
+
+    protected static readonly Vector2 ScreenCentre = new Vector2(960f, 540f);
+
+    protected static RectTransform Ui(string name, Transform parent, Vector2 position, Vector2 size)
+    {
+        RectTransform rect = new GameObject(name, typeof(RectTransform)).GetComponent<RectTransform>();
+        rect.SetParent(parent, false);
+        rect.sizeDelta = size;
+        rect.anchoredPosition = position;
+        return rect;
+    }
+
+    /// <summary>A menu on a screen-sized canvas, with one button that runs the given action.</summary>
+    protected static MenuContainer Menu(string id, bool start, Vector2 buttonAt, UnityAction press)
+    {
+        RectTransform canvas = Ui(id, null, ScreenCentre, new Vector2(1920f, 1080f));
+        canvas.gameObject.SetActive(false);
+        RectTransform holder = Ui("Holder", canvas, Vector2.zero, new Vector2(1920f, 1080f));
+        RectTransform button = Ui("Button", holder, buttonAt - ScreenCentre, new Vector2(200f, 80f));
+        button.gameObject.AddComponent<Image>();
+        Ui("Text", button, Vector2.zero, new Vector2(200f, 80f)).gameObject.AddComponent<TextMeshProUGUI>();
+        UnityEvent onPress = new UnityEvent();
+        onPress.AddListener(press);
+        EngineHost.SetField(button.gameObject.AddComponent<UI_Buttons>(), "itTriggers", onPress);
+        MenuContainer menu = canvas.gameObject.AddComponent<MenuContainer>();
+        menu.MenuID = id;
+        menu.feedAsStartMenu = start;
+        menu.raycaster = canvas.gameObject.AddComponent<GraphicRaycaster>();
+        EngineHost.SetField(menu, "allImages", new Image[0]);
+        canvas.gameObject.SetActive(true);
+        return menu;
+    }
+
+    protected static void ClickAt(Vector2 position)
+    {
+        EngineHost.SetMousePosition(position);
+        EngineHost.Step();
+        EngineHost.Click(position);
+    }
+
+    protected static SplineContainer Rail(string name, float x)
+    {
+        SplineContainer rail = new GameObject(name).AddComponent<SplineContainer>();
+        rail.Spline.Add(new BezierKnot(new float3(x, 0f, 0f)));
+        rail.Spline.Add(new BezierKnot(new float3(x, 0f, 100f)));
+        return rail;
+    }
+
+    protected static SplineAnimate Engine(SplineContainer rail)
+    {
+        GameObject trolley = new GameObject("Trolley");
+        trolley.SetActive(false);
+        SplineAnimate engine = trolley.AddComponent<SplineAnimate>();
+        engine.PlayOnAwake = false;
+        engine.Container = rail;
+        engine.Duration = 10f;
+        return engine;
+    }
+
+    /// <summary>
+    /// A stage scene as the hub loads it: the flow controller with its description, fader and
+    /// trolley on a straight rail.
+    /// </summary>
+    protected InGameMasters_LevelFlowController StageScene()
+    {
+        string description = string.Join("\n", Enumerable.Range(0, 9).Select(i => i.ToString())
+            .Concat(Enumerable.Range(0, 12).Select(l => l + "$First line$Second line")));
+        RectTransform canvas = Ui("Canvas", null, ScreenCentre, new Vector2(1920f, 1080f));
+        canvas.gameObject.SetActive(false);
+        InGameMaster_LeveDescriptionShower shower = canvas.gameObject.AddComponent<InGameMaster_LeveDescriptionShower>();
+        EngineHost.SetField(shower, "textShower", Ui("Description", canvas, Vector2.zero, new Vector2(800f, 600f)).gameObject.AddComponent<TextMeshProUGUI>());
+        EngineHost.SetField(shower, "continuePrompt", Ui("Prompt", canvas, Vector2.zero, new Vector2(50f, 50f)).gameObject.AddComponent<Image>());
+        EngineHost.SetField(shower, "stageDescription", new TextAsset(description));
+        InGameMasters_ImageFader fader = canvas.gameObject.AddComponent<InGameMasters_ImageFader>();
+        EngineHost.SetField(fader, "fader", Ui("Fader", canvas, Vector2.zero, new Vector2(1920f, 1080f)).gameObject.AddComponent<Image>());
+
+        GameObject rail = new GameObject("Rail");
+        SplineContainer container = rail.AddComponent<SplineContainer>();
+        container.Spline.Add(new BezierKnot(new float3(0f, 0f, 0f)));
+        container.Spline.Add(new BezierKnot(new float3(0f, 0f, 100f)));
+        GameObject trolleyObject = new GameObject("Trolley");
+        trolleyObject.SetActive(false);
+        SplineAnimate engine = trolleyObject.AddComponent<SplineAnimate>();
+        engine.PlayOnAwake = false;
+        engine.Container = container;
+        engine.Duration = 10f;
+        Trolley_MovementAnimation trolley = trolleyObject.AddComponent<Trolley_MovementAnimation>();
+        EngineHost.SetField(trolley, "trainEngine", engine);
+        EngineHost.SetField(trolley, "trolley", new GameObject("Body").transform);
+        EngineHost.SetField(trolley, "speed", 1f);
+        EngineHost.SetField(trolley, "actionToTriggerOnStop", new UnityEvent());
+        Sound_SoundPlayer sound = trolleyObject.AddComponent<Sound_SoundPlayer>();
+        EngineHost.SetField(sound, "audios", new GMAudios[0]);
+        EngineHost.SetField(trolley, "sound", sound);
+        trolleyObject.SetActive(true);
+
+        InGameMasters_LevelFlowController flow = canvas.gameObject.AddComponent<InGameMasters_LevelFlowController>();
+        EngineHost.SetField(flow, "descriptionShower", shower);
+        EngineHost.SetField(flow, "imageFader", fader);
+        EngineHost.SetField(flow, "trolley", trolley);
+        canvas.gameObject.SetActive(true);
+        return flow;
+    }
+
+    /// <summary>Boots and plays the stage at the given place in the stage list, past its description.</summary>
+    protected InGameMasters_LevelFlowController PlayStage(int stage)
+    {
+        Boot();
+        InGameMasters_LevelFlowController flow = null;
+        EngineHost.SceneBuilder = scene => { if (scene == BootScene.Stages[stage]) flow = StageScene(); };
+        GM_SceneLoader.instance.LoadNewScene(BootScene.Stages[stage], GM_GameDirector.GameState.Stage);
+        EngineHost.Run(1f);
+        flow.state = InGameMasters_LevelFlowController.InGameStates.InGame;
+        return flow;
+    }
+
+    /// <summary>A lever that switches the trolley to rail B.</summary>
+    protected static (TrainControl_TrainInteraction_Lever lever, SplineAnimate engine, SplineContainer railB) Lever(bool multiUse)
+    {
+        SplineContainer railA = Rail("A", 0f), railB = Rail("B", 5f);
+        SplineAnimate engine = Engine(railA);
+        engine.gameObject.SetActive(true);
+        TrainControl_RailSwitcher switcher = Make<TrainControl_RailSwitcher>("Switcher", ("trainEngine", engine), ("railA", railA), ("railB", railB));
+        UnityEvent actions = new UnityEvent();
+        actions.AddListener(switcher.ChangeRail);
+        AudioSource source = new GameObject("Source").AddComponent<AudioSource>();
+        source.clip = AudioClip.Create("Lever", 44100, 1, 44100, false);
+        SkinnedMeshRenderer rendo = new GameObject("LeverMesh").AddComponent<SkinnedMeshRenderer>();
+        rendo.materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+        Transform left = new GameObject("Left").transform, right = new GameObject("Right").transform;
+        right.rotation = Quaternion.Euler(0f, 0f, 60f);
+        TrainControl_TrainInteraction_Lever lever = Make<TrainControl_TrainInteraction_Lever>("Lever", ("multiUse", multiUse),
+            ("actions", actions), ("onHover", new UnityEvent()), ("onExit", new UnityEvent()), ("lever", new GameObject("Handle").transform),
+            ("leverPositions", new[] { left, right }), ("rendo", rendo), ("source", source),
+            ("moveLeverCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)), ("stuckLeverCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)));
+        return (lever, engine, railB);
     }
 
     public void Dispose()
