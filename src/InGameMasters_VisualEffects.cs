@@ -37,6 +37,16 @@ public class InGameMasters_VisualEffects : MonoBehaviour, I_ColorSet
         brush.Color = GM_ConfigSystem.instance.GetIfInverted() ? Color.white : Color.black;
     }
 
+    private void OnEnable()
+    {
+        GM_ConfigSystem.instance.EnterColorList(this);
+    }
+
+    private void OnDisable()
+    {
+        GM_ConfigSystem.instance.ExitColorList(this);
+    }
+
     public void SetOverridenCanvas(Es.InkPainter.InkCanvas overridenCanvas)
     {
         this.overridenCanvas = overridenCanvas;
@@ -157,10 +167,9 @@ public class InGameMasters_VisualEffects : MonoBehaviour, I_ColorSet
 
     void RandomizeBrush()
     {
-        // The integer Range excludes its upper bound, so with 4 textures indices 0 to 2 are picked
-        // and the last texture is never used. The inverted array is indexed by the length of
-        // brushes, so it needs at least as many entries.
-        brush.BrushTexture = GM_ConfigSystem.instance.GetIfInverted() ? brushesInverted[UnityEngine.Random.Range(0, brushes.Length - 1)] : brushes[UnityEngine.Random.Range(0, brushes.Length - 1)];
+        // The integer Range excludes its upper bound, so every texture can be picked. The inverted
+        // array is indexed by the length of brushes, so it needs at least as many entries.
+        brush.BrushTexture = GM_ConfigSystem.instance.GetIfInverted() ? brushesInverted[UnityEngine.Random.Range(0, brushes.Length)] : brushes[UnityEngine.Random.Range(0, brushes.Length)];
         brush.RotateAngle = UnityEngine.Random.Range(0f, 180f);
         brush.Scale = UnityEngine.Random.Range(0.02f, 0.05f);
 

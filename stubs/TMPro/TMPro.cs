@@ -15,20 +15,53 @@ namespace TMPro
         public virtual string text
         {
             get { return textValue; }
-            set { textValue = value ?? ""; }
+            set
+            {
+                string before = textValue;
+                textValue = value ?? "";
+                if (textValue != before) TMPro_EventManager.TEXT_CHANGED_EVENT.Call(this);
+            }
         }
         public TMP_FontAsset font { get; set; }
-        public Material fontMaterial { get; set; }
+        private Material fontMaterialValue;
+        // As in TMP, never null: a text without one gets its own material on first read.
+        public Material fontMaterial
+        {
+            get { return fontMaterialValue ?? (fontMaterialValue = new Material((Shader)null) { name = "TMP Font Material (Instance)" }); }
+            set { fontMaterialValue = value; }
+        }
         public Material fontSharedMaterial { get { return fontMaterial; } set { fontMaterial = value; } }
         public float fontSize { get; set; } = 36f;
         public bool enableAutoSizing { get; set; }
         public TextAlignmentOptions alignment { get; set; }
         public int maxVisibleCharacters { get; set; } = 99999;
         public void SetText(string value) { text = value; }
-        public void ForceMeshUpdate() { }
+        public void ForceMeshUpdate() { TMPro_EventManager.TEXT_CHANGED_EVENT.Call(this); }
     }
 
     public class TextMeshProUGUI : TMP_Text { }
 
     public class TextMeshPro : TMP_Text { }
+
+    /// <summary>A list of listeners called in order.</summary>
+    public class FastAction<A>
+    {
+        private readonly System.Collections.Generic.List<System.Action<A>> listeners = new System.Collections.Generic.List<System.Action<A>>();
+
+        public void Add(System.Action<A> rhs) { if (!listeners.Contains(rhs)) listeners.Add(rhs); }
+        public void Remove(System.Action<A> rhs) { listeners.Remove(rhs); }
+        public void Call(A a) { foreach (System.Action<A> l in listeners.ToArray()) l(a); }
+    }
+
+    public static class TMPro_EventManager
+    {
+        /// <summary>Raised with the text component when its text changes or its mesh is updated.</summary>
+        public static readonly FastAction<Object> TEXT_CHANGED_EVENT = new FastAction<Object>();
+    }
+
+    public static class ShaderUtilities
+    {
+        public static readonly int ID_OutlineWidth = Material.Register("_OutlineWidth");
+        public static readonly int ID_OutlineColor = Material.Register("_OutlineColor");
+    }
 }

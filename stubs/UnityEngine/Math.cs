@@ -130,6 +130,25 @@ namespace UnityEngine
             return delta > 180f ? delta - 360f : delta;
         }
 
+        // Smooth gradient noise on the plane, about 0..1 (0.5 at whole coordinates), same for same input.
+        public static float PerlinNoise(float x, float y)
+        {
+            int xi = (int)Math.Floor(x), yi = (int)Math.Floor(y);
+            float fx = x - xi, fy = y - yi;
+            float Grad(int gx, int gy, float dx, float dy)
+            {
+                uint h = (uint)(gx * 374761393 + gy * 668265263);
+                h = (h ^ (h >> 13)) * 1274126177u;
+                double a = (h ^ (h >> 16)) / (double)uint.MaxValue * 2.0 * Math.PI;
+                return (float)(Math.Cos(a) * dx + Math.Sin(a) * dy);
+            }
+            float Fade(float t) { return t * t * t * (t * (t * 6f - 15f) + 10f); }
+            float u = Fade(fx), v = Fade(fy);
+            float bottom = Lerp(Grad(xi, yi, fx, fy), Grad(xi + 1, yi, fx - 1f, fy), u);
+            float top = Lerp(Grad(xi, yi + 1, fx, fy - 1f), Grad(xi + 1, yi + 1, fx - 1f, fy - 1f), u);
+            return Clamp01(0.5f + 0.7071f * Lerp(bottom, top, v));
+        }
+
         public static float SmoothStep(float from, float to, float t)
         {
             t = Clamp01(t);
