@@ -104,16 +104,6 @@ public class VipTests : World
         Assert.True(path.activeSelf);
     }
 
-    private static CameraFollow Camera()
-    {
-        GameObject cam = new GameObject("Camera");
-        cam.AddComponent<Camera>();
-        BoxCollider bounds = new GameObject("Bounds").AddComponent<BoxCollider>();
-        bounds.size = new Vector3(1000f, 1000f, 1000f);
-        return Make<CameraFollow>("CameraFollow", ("cameraTrans", cam.transform), ("targetToFollow", new GameObject("Target").transform),
-            ("movementBounds", bounds), ("trolleyDetector", bounds));
-    }
-
     [Fact]
     public void VipArea_WelcomeOnceWhileTimeStops_ComingSoonRewinds_RecursionAddsHumans()
     {
@@ -138,7 +128,7 @@ public class VipTests : World
         Assert.Equal(1f, Time.timeScale);
         Assert.False(welcome.gameObject.activeSelf);
 
-        CameraFollow follow = Camera();
+        CameraRig(new GameObject("Target").transform);
         var (lever, engine, railB) = Lever(false);
         Trolley_MovementAnimation trolley = engine.gameObject.AddComponent<Trolley_MovementAnimation>();
         EngineHost.SetField(trolley, "trainEngine", engine);

@@ -167,15 +167,20 @@ public abstract class World : IDisposable
         GM_SceneLoader.instance.LoadNewScene(BootScene.Stages[stage], GM_GameDirector.GameState.Stage);
         EngineHost.Run(1f);
         flow.state = InGameMasters_LevelFlowController.InGameStates.InGame;
+        EngineHost.GetField<Trolley_MovementAnimation>(flow, "trolley").GetOrderOfStageStarted();
         return flow;
     }
 
     /// <summary>A lever that switches the trolley to rail B.</summary>
-    protected static (TrainControl_TrainInteraction_Lever lever, SplineAnimate engine, SplineContainer railB) Lever(bool multiUse)
+    protected static (TrainControl_TrainInteraction_Lever lever, SplineAnimate engine, SplineContainer railB) Lever(bool multiUse, SplineAnimate engine = null)
     {
-        SplineContainer railA = Rail("A", 0f), railB = Rail("B", 5f);
-        SplineAnimate engine = Engine(railA);
-        engine.gameObject.SetActive(true);
+        SplineContainer railB = Rail("B", 5f);
+        if (engine == null)
+        {
+            engine = Engine(Rail("A", 0f));
+            engine.gameObject.SetActive(true);
+        }
+        SplineContainer railA = engine.Container;
         TrainControl_RailSwitcher switcher = Make<TrainControl_RailSwitcher>("Switcher", ("trainEngine", engine), ("railA", railA), ("railB", railB));
         UnityEvent actions = new UnityEvent();
         actions.AddListener(switcher.ChangeRail);
@@ -190,6 +195,37 @@ public abstract class World : IDisposable
             ("leverPositions", new[] { left, right }), ("rendo", rendo), ("source", source),
             ("moveLeverCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)), ("stuckLeverCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)));
         return (lever, engine, railB);
+    }
+
+    /// <summary>The camera that follows the trolley.</summary>
+    protected static CameraFollow CameraRig(Transform target)
+    {
+        GameObject cam = new GameObject("Camera");
+        cam.AddComponent<Camera>();
+        BoxCollider bounds = new GameObject("Bounds").AddComponent<BoxCollider>();
+        bounds.size = new Vector3(1000f, 1000f, 1000f);
+        bounds.enabled = false;
+        return Make<CameraFollow>("CameraFollow", ("cameraTrans", cam.transform), ("targetToFollow", target),
+            ("movementBounds", bounds), ("trolleyDetector", bounds), ("smoothSpeed", 0.01f), ("_smoothSpeedHelper", AnimationCurve.Constant(0f, 1f, 1f)));
+    }
+
+    /// <summary>
+    /// Steps frames as the physics would: a trigger the trolley's collider comes to overlap gets
+    /// OnTriggerEnter once.
+    /// </summary>
+    protected static void Ride(float seconds, Collider trolley)
+    {
+        System.Collections.Generic.HashSet<Collider> touched = new System.Collections.Generic.HashSet<Collider>();
+        for (float t = 0f; t < seconds; t += 1f / 60f)
+        {
+            EngineHost.Step();
+            foreach (Collider c in UnityEngine.Object.FindObjectsOfType<Collider>())
+            {
+                if (c == trolley || !c.enabled || touched.Contains(c) || !c.bounds.Intersects(trolley.bounds)) continue;
+                touched.Add(c);
+                EngineHost.Send(c.gameObject, "OnTriggerEnter", trolley);
+            }
+        }
     }
 
     public void Dispose()
