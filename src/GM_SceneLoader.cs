@@ -75,7 +75,6 @@ public class GM_SceneLoader : MonoBehaviour
     }
     public void QuitGame()
     {
-        GM_PlayerData.instance.SaveThegame();
         Application.Quit();
     }
 
