@@ -8,14 +8,6 @@ using Xunit;
 
 public class LeverStageTests : World
 {
-    private static Sound_SoundPlayer Sounds(GameObject on, params string[] ids)
-    {
-        Sound_SoundPlayer sounds = on.AddComponent<Sound_SoundPlayer>();
-        EngineHost.SetField(sounds, "audios", ids.Select(id => new GMAudios { id = id, volume = 1f,
-            clip = new[] { AudioClip.Create(id, 44100, 1, 44100, false) } }).ToArray());
-        return sounds;
-    }
-
     private static BloodDrop_Launcher Blood(int drops)
     {
         BloodDrop_Waves wave = new BloodDrop_Waves
@@ -41,20 +33,12 @@ public class LeverStageTests : World
         Human_TiedHuman human = go.AddComponent<Human_TiedHuman>();
         foreach (var (field, value) in new (string, object)[] { ("collision", body), ("mesh", mesh), ("anim", go.AddComponent<Animator>()),
             ("animNames", new[] { "Idle" }), ("bloodSplat", go.AddComponent<ParticleSystem>()), ("bloodEffect", Blood(2)),
-            ("voices", voices), ("sound", Sounds(go, "Splat")), ("actionToInvoke", new UnityEvent()) })
+            ("voices", voices), ("sound", Sounds("Splat")), ("actionToInvoke", new UnityEvent()) })
         {
             EngineHost.SetField(human, field, value);
         }
         go.SetActive(true);
         return human;
-    }
-
-    private static BoxCollider Trolley(SplineAnimate engine)
-    {
-        engine.tag = "Trolley";
-        BoxCollider body = engine.gameObject.AddComponent<BoxCollider>();
-        body.size = new Vector3(2f, 2f, 2f);
-        return body;
     }
 
     private static T Trigger<T>(Vector3 at, params (string, object)[] fields) where T : Component
@@ -72,7 +56,7 @@ public class LeverStageTests : World
     {
         InGameMasters_LevelFlowController flow = PlayStage(0);
         SplineAnimate engine = Object.FindObjectOfType<SplineAnimate>();
-        BoxCollider trolley = Trolley(engine);
+        BoxCollider trolley = Trolley(engine.gameObject);
         var (lever, _, railB) = Lever(false, engine);
         CameraRig(engine.transform);
         Human_TiedHuman onA = TiedHuman(new Vector3(0f, 0f, 60f)), onB = TiedHuman(new Vector3(5f, 0f, 60f));
@@ -101,7 +85,7 @@ public class LeverStageTests : World
     {
         InGameMasters_LevelFlowController flow = PlayStage(0);
         SplineAnimate engine = Object.FindObjectOfType<SplineAnimate>();
-        BoxCollider trolley = Trolley(engine);
+        BoxCollider trolley = Trolley(engine.gameObject);
         CameraFollow follow = CameraRig(engine.transform);
         Transform cam = EngineHost.GetField<Transform>(follow, "cameraTrans");
         EngineHost.GetField<BoxCollider>(follow, "trolleyDetector").enabled = true;

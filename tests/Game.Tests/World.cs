@@ -197,6 +197,20 @@ public abstract class World : IDisposable
         return (lever, engine, railB);
     }
 
+    protected static Sound_SoundPlayer Sounds(params string[] ids)
+    {
+        return Make<Sound_SoundPlayer>("Sounds", ("audios", ids.Select(id => new GMAudios { id = id, volume = 1f,
+            clip = new[] { AudioClip.Create(id, 441000, 1, 44100, false) } }).ToArray()));
+    }
+
+    protected static BoxCollider Trolley(GameObject trolley)
+    {
+        trolley.tag = "Trolley";
+        BoxCollider body = trolley.AddComponent<BoxCollider>();
+        body.size = new Vector3(2f, 2f, 2f);
+        return body;
+    }
+
     /// <summary>The camera that follows the trolley.</summary>
     protected static CameraFollow CameraRig(Transform target)
     {
