@@ -1,5 +1,6 @@
 // The host's part: the objects the boot scene holds, as the engine would create them from the
 // scene file, with the inspector's values set. Placeholder mixer, material, fonts and clips.
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -87,6 +88,19 @@ public static class BootScene
         EngineHost.SetField(grayPoints, "pointsText", pointsText.AddComponent<TextMeshProUGUI>());
         EngineHost.SetField(playerData.AddComponent<GM_PlayerData>(), "grayPoints", grayPoints);
         playerData.SetActive(true);
+
+        GameObject cardBase = new GameObject("GM_PhillomonDataBase");
+        cardBase.SetActive(false);
+        PhilomonCardData[] cards = new PhilomonCardData[20];
+        for (int i = 0; i < cards.Length; i++)
+        {
+            // Nine header rows, then a row per language: name, current, two quote lines, attack/defence.
+            string rows = string.Join("\n", Enumerable.Range(0, 9 + 12)
+                .Select(r => r < 9 ? r.ToString() : (r - 9) + "$Card " + i + "$Current$Quote$Author$0/0"));
+            cards[i] = new PhilomonCardData { portrait = new Sprite(), information = new TextAsset(rows) };
+        }
+        EngineHost.SetField(cardBase.AddComponent<GM_PhillomonDataBase>(), "cards", cards);
+        cardBase.SetActive(true);
 
         new GameObject("Steam_LeaderboardManager").AddComponent<Steam_LeaderboardManager>();
         new GameObject("Steam_Leaderboard_GlobalDesitions_Manager").AddComponent<Steam_Leaderboard_GlobalDesitions_Manager>();

@@ -322,7 +322,11 @@ public class AG_Manager : MonoBehaviour,  GM_Pauser_Actions
         Action,
         CoolDown,
         Win,
-        Lose
+        Lose,
+        Cinematic,
+        Paused,
+        Start,
+        End
     }
     public enum AG_ActionToDo
     {

@@ -17,7 +17,7 @@ public class MTR_LanguageSetter : MonoBehaviour
     {
         TMP_FontAsset rightFont;
 
-        // The language index is compared with Language_Types values. Any language not listed falls
+        // The language index is compared with GM_ConfigSystem.Languages values. Any language not listed falls
         // back to the shared font.
         switch(GM_ConfigSystem.instance.configFile.language)
         {
@@ -25,23 +25,23 @@ public class MTR_LanguageSetter : MonoBehaviour
                 rightFont = allmostall;
                 break;
 
-            case (int)Language_Types.japanese:
+            case (int)GM_ConfigSystem.Languages.Japanese:
                 rightFont = japanese;
                 break;
 
-            case (int)Language_Types.korean:
+            case (int)GM_ConfigSystem.Languages.Korean:
                 rightFont = korean;
                 break;
 
-            case (int)Language_Types.chineseSimple:
+            case (int)GM_ConfigSystem.Languages.Chines_Simplified:
                 rightFont = chineseSimple;
                 break;
 
-            case (int)Language_Types.chineseTraditional:
+            case (int)GM_ConfigSystem.Languages.Chines_Traditional:
                 rightFont = chineseTraditional;
                 break;
 
-            case (int)Language_Types.russian:
+            case (int)GM_ConfigSystem.Languages.Russian:
                 rightFont = russian;
                 break;
         }

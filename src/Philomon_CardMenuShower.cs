@@ -71,19 +71,19 @@ public class Philomon_CardMenuShower : MonoBehaviour
         // The font is chosen once at start; a language change while this runs is not picked up.
         switch (GM_ConfigSystem.instance.configFile.language)
         {
-            case (int)GameLanguageArray.JAPANESE:
+            case (int)GM_ConfigSystem.Languages.Japanese:
                 newLanguageFont = GM_ConfigSystem.instance.font_Japanese;
                 break;
-            case (int)GameLanguageArray.KOREANA:
+            case (int)GM_ConfigSystem.Languages.Korean:
                 newLanguageFont = GM_ConfigSystem.instance.font_Korean;
                 break;
-            case (int)GameLanguageArray.SIMPLIFIED_CHINESE:
+            case (int)GM_ConfigSystem.Languages.Chines_Simplified:
                 newLanguageFont = GM_ConfigSystem.instance.font_Chinese_Simp;
                 break;
-            case (int)GameLanguageArray.TRADITIONAL_CHINESE:
+            case (int)GM_ConfigSystem.Languages.Chines_Traditional:
                 newLanguageFont = GM_ConfigSystem.instance.font_chinese_Trad;
                 break;
-            case (int)GameLanguageArray.RUSSIAN:
+            case (int)GM_ConfigSystem.Languages.Russian:
                 newLanguageFont = GM_ConfigSystem.instance.font_russian;
                 break;
             default:

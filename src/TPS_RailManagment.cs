@@ -49,7 +49,7 @@ public class TPS_RailManagment : MonoBehaviour
     float newAddedRailAddedPosition = 100;
     private void Update()
     {
-        if (TPS_GlobalController.instance.state == TPS_GlobalController.TPSState.wait)
+        if (TPS_GlobalController.instance.state == TPS_GlobalController.TPS_GameStates.OnLoad)
         {
             return;
         }

@@ -10,7 +10,7 @@ public class TPS_StageScroller : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (TPS_GlobalController.instance.state == TPS_GlobalController.TPSState.wait)
+        if (TPS_GlobalController.instance.state == TPS_GlobalController.TPS_GameStates.OnLoad)
         {
             return;
         }

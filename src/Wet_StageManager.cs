@@ -158,7 +158,7 @@ public class Wet_StageManager : MonoBehaviour {
     }
 
     //NR *** *** *** ***
-    public enum StageStates {WaitingForStateStart, TrolleyTraveling, PlayerDesition, TrolleyRunningOver, StageEnded}
+    public enum StageStates {WaitingForStateStart, TrolleyTraveling, PlayerDesition, TrolleyRunningOver, StageEnded, QuotaMoment, QuotaSuccess}
 }
 
 [System.Serializable]

@@ -19,6 +19,12 @@ namespace UnityEngine
             localPoint = new Vector2(local.x, local.y);
             return true;
         }
+        // With no camera (an overlay canvas) world positions are screen pixels; with one, the camera maps them.
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            Vector3 p = cam == null ? worldPoint : cam.WorldToScreenPoint(worldPoint);
+            return new Vector2(p.x, p.y);
+        }
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local);
