@@ -96,7 +96,7 @@ public static class BootScene
         {
             // Nine header rows, then a row per language: name, current, two quote lines, attack/defence.
             string rows = string.Join("\n", Enumerable.Range(0, 9 + 12)
-                .Select(r => r < 9 ? r.ToString() : (r - 9) + "$Card " + i + "$Current$Quote$Author$0/0"));
+                .Select(r => r < 9 ? r.ToString() : (r - 9) + "$Card " + (i + 1) + "$Current$Quote$Author$0/0"));
             cards[i] = new PhilomonCardData { portrait = new Sprite(), information = new TextAsset(rows) };
         }
         EngineHost.SetField(cardBase.AddComponent<GM_PhillomonDataBase>(), "cards", cards);

@@ -87,6 +87,7 @@ public class GM_ControlManager : MonoBehaviour
     /// </summary>
     public void ReturnToPreviusMenu(MenuContainer menu)
     {
+        overrideRaycaster = null;
         while (menu == null && previusMenus.Count > 0) menu = previusMenus.Pop();
         if (menu == null) return;
         if (currentMenu != null) currentMenu.OnOffMenu(false);

@@ -20,8 +20,11 @@ public class GM_PhillomonDataBase : MonoBehaviour
         else Destroy(gameObject);
     }
 
+    /// <summary>
+    /// Cards are numbered from 1, as the gallery shows them.
+    /// </summary>
     public PhilomonCardData GetCardData(int cardID)
     {
-        return cards[cardID];
+        return cards[cardID - 1];
     }
 }

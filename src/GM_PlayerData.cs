@@ -177,13 +177,16 @@ public class GM_PlayerData : MonoBehaviour
     {
         savedData.killedBaby = true;
     }
+    /// <summary>
+    /// Cards are numbered from 1, as the gallery shows them.
+    /// </summary>
     public bool GetIfCardIsUnlocked(int card)
     {
-        return savedData.cardsCollected[card];
+        return savedData.cardsCollected[card - 1];
     }
     public void SetCardAsUnlocked(int card)
     {
-        savedData.cardsCollected[card] = true;
+        savedData.cardsCollected[card - 1] = true;
         Steam_AchivementManager.instance.GetIf_Epistemology();
     }
     public void SetCardAndSave(int card)

@@ -24,9 +24,9 @@ public class SteamTests : World
         Steam_AchivementManager.instance.GetIf_Collateral();
         Assert.True(Unlocked("ACH_COLLATERAL"));
 
-        for (int card = 0; card < 19; card++) GM_PlayerData.instance.SetCardAsUnlocked(card);
+        for (int card = 1; card < 20; card++) GM_PlayerData.instance.SetCardAsUnlocked(card);
         Assert.False(Unlocked("ACH_EPISTEMOLOGY"));
-        GM_PlayerData.instance.SetCardAsUnlocked(19);
+        GM_PlayerData.instance.SetCardAsUnlocked(20);
         Assert.True(Unlocked("ACH_EPISTEMOLOGY"));
 
         PlayerSavedData_StageData[] stages = GM_PlayerData.instance.savedData.stageData;
