@@ -69,6 +69,7 @@ public class AG_Baby : MonoBehaviour
 
     public void StartBaby()
     {
+        score_ScoreCounter = score_MaximunScore;
         scoreWaitCounter = scoreWait;
         scoreWaitStates = ScoreWaitStates.Wait;
 

@@ -64,6 +64,7 @@ public class CTaxi_Controller : MonoBehaviour
     {
         input.MoveMouseMarker();
         StateMachine();
+        movement.GetIfOnGround();
         movement.BetterFall();
     }
 

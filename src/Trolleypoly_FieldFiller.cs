@@ -30,9 +30,9 @@ public class Trolleypoly_FieldFiller : MonoBehaviour
             var libraryBuild = Trolleypoly_Library.instance.GetData_Buildings(fields[i].fieldID);
             for (int j = 0; j < playerDataOwnedAmount; j++)
             {
-                // The condition j > 50 breaks on the 52nd object, so at most 51 scene objects are
-                // created per field on load, whatever the owned count is.
-                if(j > 50){break;}
+                // At most 50 scene objects are created per field on load, as buying shows only the
+                // first 50.
+                if(j >= 50){break;}
                 Instantiate(libraryBuild.building_SceneBuilding, fields[i].parent);
             }
         }
