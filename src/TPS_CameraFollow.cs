@@ -49,10 +49,8 @@ public class TPS_CameraFollow : MonoBehaviour
         }
 
         desirePosition = player.position + offset;
-        // Argument order here means this returns desirePosition.x clamped between xLimits.x and
-        // xLimits.y only when the limits are ordered as value bounds; as written the first
-        // argument is the value.
-        desirePosition.x = Mathf.Clamp(xLimits.x, xLimits.y, desirePosition.x);
+        // The camera follows the runner's lane within xLimits.
+        desirePosition.x = Mathf.Clamp(desirePosition.x, xLimits.x, xLimits.y);
 
         cameraTrans.position = Vector3.SmoothDamp(cameraTrans.position, desirePosition, ref velocity, smoothSpeed);
 
