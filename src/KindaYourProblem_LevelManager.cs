@@ -146,8 +146,6 @@ public class KindaYourProblem_LevelManager : MonoBehaviour
         }
 
         Invoke("PlayLoseSound", 3f);
-        // Pity points are granted here and again inside EndLevelBad.
-        InGameMasters_LevelFlowController.instance.GivePittyPointsActionStage();
         EndLevelBad();
     }
 

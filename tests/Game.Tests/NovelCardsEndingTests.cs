@@ -277,14 +277,15 @@ public class NovelCardsEndingTests : World
         flow.FinishStageAndSaveGame();
         EngineHost.Run(1f);
         Assert.True(hubButton.activeSelf);
-        Assert.Equal("", Field(buttons[0], "card_number"));
-        Assert.False(EngineHost.GetField<Image>(buttons[0], "card_Portrait").enabled);
-        Assert.Equal(("Card 4", "Quote\nAuthor", "5"), (Field(buttons[3], "card_name"), Field(buttons[3], "card_Quote"), Field(buttons[4], "card_number")));
 
         ClickAt(HubButtonAt);
         Assert.Equal(GM_GameDirector.GameState.CardShow, GM_GameDirector.instance.gameState);
         EngineHost.Run(0.5f);
         Assert.Equal(Vector3.one, menu.transform.localScale);
+        // The cards fill in as the gallery first shows them.
+        Assert.Equal("", Field(buttons[0], "card_number"));
+        Assert.False(EngineHost.GetField<Image>(buttons[0], "card_Portrait").enabled);
+        Assert.Equal(("Card 4", "Quote\nAuthor", "5"), (Field(buttons[3], "card_name"), Field(buttons[3], "card_Quote"), Field(buttons[4], "card_number")));
         Assert.Equal(new Vector2(203f, 290f), ((RectTransform)buttons[4].transform).sizeDelta);
         EngineHost.SetMousePosition(Cell(3));
         EngineHost.Run(0.3f);
