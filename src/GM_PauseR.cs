@@ -38,15 +38,15 @@ public class GM_PauseR : MonoBehaviour
     }
 
     #region Pause
-    /// <summary>
-    /// Only a stage in play can be paused.
-    /// </summary>
     public void _SwitchPause()
     {
         if (pauseState == PauseState.Paused) _UnPause();
         else _Pause();
     }
 
+    /// <summary>
+    /// Only a stage in play can be paused.
+    /// </summary>
     public void _Pause()
     {
         if (pauseState == PauseState.Paused) return;

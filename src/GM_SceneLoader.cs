@@ -29,7 +29,6 @@ public class GM_SceneLoader : MonoBehaviour
         {
             instance = this;
             DontDestroyOnLoad(gameObject);
-            for (int i = 0; i < stages.Length; i++) stages[i].placeInArray = i;
             SceneManager.sceneLoaded += OnSceneLoaded;
         }
         else Destroy(gameObject);
