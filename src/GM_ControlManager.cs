@@ -83,15 +83,22 @@ public class GM_ControlManager : MonoBehaviour
         overrideRaycaster = null;
     }
     /// <summary>
-    /// Goes back to the given menu, or to the one shown before when none is given.
+    /// Goes back to the given menu, or to the one shown before when none is given; leaving a
+    /// raycaster override gives back the menu that was current when it was set. With nothing to
+    /// go back to, the current menu closes.
     /// </summary>
     public void ReturnToPreviusMenu(MenuContainer menu)
     {
+        if (menu == null && overrideRaycaster != null)
+        {
+            overrideRaycaster = null;
+            return;
+        }
         overrideRaycaster = null;
         while (menu == null && previusMenus.Count > 0) menu = previusMenus.Pop();
-        if (menu == null) return;
         if (currentMenu != null) currentMenu.OnOffMenu(false);
-        SwapTo(menu);
+        if (menu == null) currentMenu = null;
+        else SwapTo(menu);
     }
     /// <summary>
     /// Stages without a menu give their own raycaster for the pointer.

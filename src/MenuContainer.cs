@@ -26,6 +26,9 @@ public class MenuContainer : MonoBehaviour
         if (onOff) { holder.SetActive(onOff); }
         state = onOff ? States.WaitThenColor : States.ToClear;
         waitCounter = waitTime;
+        // While time stands still (the pause) a fade could never run: the menu shows or hides at
+        // once.
+        if (Time.timeScale == 0f) { EditorOnOff(onOff); }
         // Buttons stay inactive when opening until the fade-in finishes; when closing they are
         // switched off at once so they cannot be clicked mid-fade.
         if (onOff) { return; }

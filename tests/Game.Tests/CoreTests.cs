@@ -34,6 +34,23 @@ public class CoreTests : World
         Assert.True(main.transform.Find("Holder").gameObject.activeSelf);
         Assert.False(options.transform.Find("Holder").gameObject.activeSelf);
 
+        // Hub -> options -> back by id -> the card gallery opened and closed: the hub menu stays.
+        ClickAt(new Vector2(300f, 300f));
+        bridge._0_OpenMenu("Main");
+        RectTransform close = Ui("Close", null, ScreenCentre, new Vector2(150f, 80f));
+        TextMeshProUGUI label = Ui("Label", close, Vector2.zero, Vector2.one).gameObject.AddComponent<TextMeshProUGUI>();
+        Philomon_CardMenuShower gallery = Make<Philomon_CardMenuShower>("Gallery", ("theButton", close.gameObject.AddComponent<UI_Buttons>()),
+            ("raycaster", close.gameObject.AddComponent<GraphicRaycaster>()),
+            ("allTheMenu", new GameObject("AllTheMenu")), ("popUpCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)), ("cardGO", new GameObject("Card").transform),
+            ("card_name", label), ("card_Current", label), ("card_Quote", label));
+        GM_GameDirector.instance.ChangeGameState(GM_GameDirector.GameState.StageSelect);
+        gallery._CardMenu_Enter();
+        EngineHost.Run(1f);
+        gallery._CardMenu_Exit();
+        EngineHost.Run(1f);
+        Assert.True(main.transform.Find("Holder").gameObject.activeSelf);
+        Assert.False(options.transform.Find("Holder").gameObject.activeSelf);
+
         bridge._2_LoadTitleScreen();
         EngineHost.Run(1f);
         Assert.Equal("000_TitleScreen", SceneManager.GetActiveScene().name);
@@ -52,6 +69,8 @@ public class CoreTests : World
         InGameMasters_LevelFlowController flow = PlayStage(0);
         GameObject blocker = new GameObject("Blocker");
         Make<TMathP_Blockerer>("Pauser", ("ilBlockerino", blocker));
+        MenuContainer pause = Menu("Pause", false, new Vector2(960f, 300f), GM_PauseR.instance._UnPause);
+        GameObject pauseHolder = pause.transform.Find("Holder").gameObject;
         EngineHost.Step();
         float played = GM_PlayerData.instance.savedData.gameTime;
 
@@ -65,12 +84,16 @@ public class CoreTests : World
         EngineHost.Run(1f);
         Assert.Equal(BootScene.Stages[0], SceneManager.GetActiveScene().name);
         Assert.Equal(InGameMasters_LevelFlowController.InGameStates.PausedGame, flow.state);
+        Assert.True(pauseHolder.activeSelf);
+        Assert.Equal(1f, pause.GetComponentInChildren<TextMeshProUGUI>().color.a);
 
-        GM_PauseR.instance._SwitchPause();
+        // Resume from the pause menu: the menu closes and no pause menu is shown in play.
+        ClickAt(new Vector2(960f, 300f));
         Assert.Equal(1f, Time.timeScale);
         Assert.False(blocker.activeSelf);
         Assert.Equal(InGameMasters_LevelFlowController.InGameStates.InGame, flow.state);
         EngineHost.Run(1f);
+        Assert.False(pauseHolder.activeSelf);
         Assert.True(GM_PlayerData.instance.savedData.gameTime > played + 0.9f);
     }
 
