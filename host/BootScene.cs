@@ -102,6 +102,7 @@ public static class BootScene
         EngineHost.SetField(cardBase.AddComponent<GM_PhillomonDataBase>(), "cards", cards);
         cardBase.SetActive(true);
 
+        new GameObject("SteamManager").AddComponent<SteamManager>();
         new GameObject("Steam_LeaderboardManager").AddComponent<Steam_LeaderboardManager>();
         new GameObject("Steam_Leaderboard_GlobalDesitions_Manager").AddComponent<Steam_Leaderboard_GlobalDesitions_Manager>();
         new GameObject("DLC_CheckForDLC").AddComponent<DLC_CheckForDLC>();

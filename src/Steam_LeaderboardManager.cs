@@ -15,6 +15,7 @@ public class Steam_LeaderboardManager : MonoBehaviour
     private bool isTimeLeaderboard;
 
     private CallResult<LeaderboardFindResult_t> findResult;
+    private CallResult<LeaderboardFindResult_t> dataFindResult;
     private CallResult<LeaderboardScoreUploaded_t> uploadResult;
     private CallResult<LeaderboardScoresDownloaded_t> downloadResult;
 
@@ -25,6 +26,7 @@ public class Steam_LeaderboardManager : MonoBehaviour
             instance = this;
             DontDestroyOnLoad(gameObject);
             findResult = CallResult<LeaderboardFindResult_t>.Create(OnLeaderboardFound);
+            dataFindResult = CallResult<LeaderboardFindResult_t>.Create(OnDataLeaderboardFound);
             uploadResult = CallResult<LeaderboardScoreUploaded_t>.Create(OnUploaded);
             downloadResult = CallResult<LeaderboardScoresDownloaded_t>.Create(OnDownloaded);
         }
@@ -81,16 +83,22 @@ public class Steam_LeaderboardManager : MonoBehaviour
 
     #region Download
     /// <summary>
-    /// Hands the caller exactly amount entries; places nobody holds yet stay empty.
+    /// Hands the caller exactly amount entries of the named board; places nobody holds yet stay
+    /// empty.
     /// </summary>
     public void GetData(string leaderboard, int amount)
     {
         if (!SteamManager.Initialized) return;
         requestedAmount = amount;
-        downloadResult.Set(SteamUserStats.DownloadLeaderboardEntries(currentLeaderboard,
-            ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, 1, amount));
+        dataFindResult.Set(SteamUserStats.FindLeaderboard(leaderboard));
     }
     private int requestedAmount;
+    private void OnDataLeaderboardFound(LeaderboardFindResult_t result, bool failure)
+    {
+        if (failure || result.m_bLeaderboardFound == 0) return;
+        downloadResult.Set(SteamUserStats.DownloadLeaderboardEntries(result.m_hSteamLeaderboard,
+            ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, 1, requestedAmount));
+    }
     private void OnDownloaded(LeaderboardScoresDownloaded_t result, bool failure)
     {
         if (failure) return;

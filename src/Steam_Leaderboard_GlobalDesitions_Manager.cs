@@ -26,37 +26,44 @@ public class Steam_Leaderboard_GlobalDesitions_Manager : MonoBehaviour
 
     public void SetLeaderboard(string id)
     {
-        Find(id);
+        Find(id, board => { });
     }
 
     public void SetNewNumericEntry(string id, bool didSomething)
     {
         if (!SteamManager.Initialized) return;
-        SteamUserStats.UploadLeaderboardScore(Find(id),
-            ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate, didSomething ? 1 : 0, null, 0);
+        Find(id, board => CallResult<LeaderboardScoreUploaded_t>.Create().Set(SteamUserStats.UploadLeaderboardScore(board,
+            ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate, didSomething ? 1 : 0, null, 0)));
     }
 
     /// <summary>
     /// For the first amount stages, the percentage of players who did something; 50 where nobody
-    /// decided yet.
+    /// decided yet. The stages are asked one after another; the callback gets them all.
     /// </summary>
     public void GetPercentages(string[] stages, int amount, Action<float[]> callback)
     {
         if (!SteamManager.Initialized) return;
-        float[] percentages = new float[Mathf.Min(amount, stages.Length)];
-        for (int i = 0; i < percentages.Length; i++)
+        NextPercentage(stages, new float[Mathf.Min(amount, stages.Length)], 0, callback);
+    }
+    private void NextPercentage(string[] stages, float[] percentages, int i, Action<float[]> callback)
+    {
+        if (i == percentages.Length)
+        {
+            callback(percentages);
+            return;
+        }
+        Download(stages[i], board => SteamUserStats.DownloadLeaderboardEntries(board,
+            ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, 1, int.MaxValue), result =>
         {
             int did = 0;
-            LeaderboardScoresDownloaded_t result = Download(SteamUserStats.DownloadLeaderboardEntries(Find(stages[i]),
-                ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, 1, int.MaxValue));
             for (int e = 0; e < result.m_cEntryCount; e++)
             {
                 SteamUserStats.GetDownloadedLeaderboardEntry(result.m_hSteamLeaderboardEntries, e, out LeaderboardEntry_t entry, null, 0);
                 if (entry.m_nScore == 1) did++;
             }
             percentages[i] = result.m_cEntryCount == 0 ? 50f : 100f * did / result.m_cEntryCount;
-        }
-        callback(percentages);
+            NextPercentage(stages, percentages, i + 1, callback);
+        });
     }
 
     /// <summary>
@@ -65,34 +72,50 @@ public class Steam_Leaderboard_GlobalDesitions_Manager : MonoBehaviour
     public void GetPlayerEntries(string[] stages, int amount, Action<int[]> callback)
     {
         if (!SteamManager.Initialized) return;
-        List<int> scores = new List<int>();
-        for (int i = 0; i < Mathf.Min(amount, stages.Length); i++)
+        NextPlayerEntry(stages, Mathf.Min(amount, stages.Length), new List<int>(), callback);
+    }
+    private void NextPlayerEntry(string[] stages, int amount, List<int> scores, Action<int[]> callback)
+    {
+        if (scores.Count == amount)
         {
-            LeaderboardScoresDownloaded_t result = Download(SteamUserStats.DownloadLeaderboardEntriesForUsers(Find(stages[i]),
-                new[] { SteamUser.GetSteamID() }, 1));
-            if (result.m_cEntryCount == 0) break;
+            callback(scores.ToArray());
+            return;
+        }
+        Download(stages[scores.Count], board => SteamUserStats.DownloadLeaderboardEntriesForUsers(board,
+            new[] { SteamUser.GetSteamID() }, 1), result =>
+        {
+            if (result.m_cEntryCount == 0)
+            {
+                callback(scores.ToArray());
+                return;
+            }
             SteamUserStats.GetDownloadedLeaderboardEntry(result.m_hSteamLeaderboardEntries, 0, out LeaderboardEntry_t entry, null, 0);
             scores.Add(entry.m_nScore);
-        }
-        callback(scores.ToArray());
+            NextPlayerEntry(stages, amount, scores, callback);
+        });
     }
 
-    private SteamLeaderboard_t Find(string id)
+    /// <summary>
+    /// Hands the stage's board to found, finding it first the first time.
+    /// </summary>
+    private void Find(string id, Action<SteamLeaderboard_t> found)
     {
-        if (leaderboards.TryGetValue(id, out SteamLeaderboard_t found)) return found;
+        if (leaderboards.TryGetValue(id, out SteamLeaderboard_t board))
+        {
+            found(board);
+            return;
+        }
         CallResult<LeaderboardFindResult_t>.Create((result, failure) =>
         {
             if (!failure && result.m_bLeaderboardFound == 1) leaderboards[id] = result.m_hSteamLeaderboard;
+            leaderboards.TryGetValue(id, out board);
+            found(board);
         }).Set(SteamUserStats.FindOrCreateLeaderboard(id, ELeaderboardSortMethod.k_ELeaderboardSortMethodDescending,
             ELeaderboardDisplayType.k_ELeaderboardDisplayTypeNumeric));
-        leaderboards.TryGetValue(id, out found);
-        return found;
     }
 
-    private LeaderboardScoresDownloaded_t Download(SteamAPICall_t call)
+    private void Download(string id, Func<SteamLeaderboard_t, SteamAPICall_t> request, Action<LeaderboardScoresDownloaded_t> downloaded)
     {
-        LeaderboardScoresDownloaded_t downloaded = default(LeaderboardScoresDownloaded_t);
-        CallResult<LeaderboardScoresDownloaded_t>.Create((result, failure) => downloaded = result).Set(call);
-        return downloaded;
+        Find(id, board => CallResult<LeaderboardScoresDownloaded_t>.Create((result, failure) => downloaded(result)).Set(request(board)));
     }
 }

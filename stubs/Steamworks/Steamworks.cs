@@ -1,22 +1,17 @@
-// Stand-in for Steamworks.NET (Steamworks): achievements kept in memory for the run.
+// Stand-in for Steamworks.NET (Steamworks): achievements, leaderboards, the players' names and
+// add-on ownership, kept in memory for the run. A call's result is handed over at the next
+// SteamAPI.RunCallbacks, as Steam does.
+using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Steamworks
 {
     public static class SteamUserStats
     {
-        private static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
+        internal static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
 
         /// <summary>How many times StoreStats was called since the last reset (the host's part).</summary>
-        public static int StoreCount { get; private set; }
-
-        /// <summary>The host's part: forgets every achievement, as a fresh Steam account would have none.</summary>
-        public static void ResetInMemoryStats()
-        {
-            achievements.Clear();
-            StoreCount = 0;
-        }
+        public static int StoreCount { get; internal set; }
 
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {
@@ -55,7 +50,7 @@ namespace Steamworks
         {
             if (!SteamStandIn.boards.Exists(b => b.name == pchLeaderboardName))
             {
-                SteamStandIn.boards.Add(new SteamStandIn.Board { name = pchLeaderboardName, sort = eLeaderboardSortMethod });
+                SteamStandIn.boards.Add(new SteamStandIn.Board { name = pchLeaderboardName });
             }
             return FindLeaderboard(pchLeaderboardName);
         }
@@ -67,13 +62,12 @@ namespace Steamworks
         public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
         {
             SteamStandIn.Board b = Board(hSteamLeaderboard);
-            if (b == null) return SteamStandIn.Answer(new LeaderboardScoreUploaded_t { m_bSuccess = 0, m_hSteamLeaderboard = hSteamLeaderboard });
+            if (b == null) return SteamStandIn.Answer(new LeaderboardScoreUploaded_t { m_bSuccess = 0 });
             bool better = !b.scores.TryGetValue(SteamStandIn.user, out int old)
                 || eLeaderboardUploadScoreMethod != ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest
-                || (b.sort == ELeaderboardSortMethod.k_ELeaderboardSortMethodAscending ? nScore < old : nScore > old);
+                || nScore > old;
             if (better) b.scores[SteamStandIn.user] = nScore;
-            int rank = SteamStandIn.Ranked(b).FindIndex(p => p.Key == SteamStandIn.user) + 1;
-            return SteamStandIn.Answer(new LeaderboardScoreUploaded_t { m_bSuccess = 1, m_hSteamLeaderboard = hSteamLeaderboard, m_nScore = nScore, m_nGlobalRankNew = rank });
+            return SteamStandIn.Answer(new LeaderboardScoreUploaded_t { m_bSuccess = 1 });
         }
         public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardDataRequest eLeaderboardDataRequest, int nRangeStart, int nRangeEnd)
         {
@@ -83,10 +77,10 @@ namespace Steamworks
             for (int i = 0; i < ranked.Count; i++)
             {
                 int rank = i + 1;
-                if (eLeaderboardDataRequest == ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal && (rank < nRangeStart || rank > nRangeEnd)) continue;
+                if (rank < nRangeStart || rank > nRangeEnd) continue;
                 entries.Add(new LeaderboardEntry_t { m_steamIDUser = new CSteamID(ranked[i].Key), m_nGlobalRank = rank, m_nScore = ranked[i].Value });
             }
-            return Downloaded(hSteamLeaderboard, entries);
+            return Downloaded(entries);
         }
         public static SteamAPICall_t DownloadLeaderboardEntriesForUsers(SteamLeaderboard_t hSteamLeaderboard, CSteamID[] prgUsers, int cUsers)
         {
@@ -98,14 +92,13 @@ namespace Steamworks
                 if (System.Array.Exists(prgUsers, u => u.m_SteamID == ranked[i].Key))
                     entries.Add(new LeaderboardEntry_t { m_steamIDUser = new CSteamID(ranked[i].Key), m_nGlobalRank = i + 1, m_nScore = ranked[i].Value });
             }
-            return Downloaded(hSteamLeaderboard, entries);
+            return Downloaded(entries);
         }
-        private static SteamAPICall_t Downloaded(SteamLeaderboard_t h, List<LeaderboardEntry_t> entries)
+        private static SteamAPICall_t Downloaded(List<LeaderboardEntry_t> entries)
         {
             SteamStandIn.downloads.Add(entries);
             return SteamStandIn.Answer(new LeaderboardScoresDownloaded_t
             {
-                m_hSteamLeaderboard = h,
                 m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t { m_SteamLeaderboardEntries = (ulong)SteamStandIn.downloads.Count },
                 m_cEntryCount = entries.Count
             });
@@ -129,29 +122,46 @@ namespace Steamworks
     public struct CSteamID { public ulong m_SteamID; public CSteamID(ulong id) { m_SteamID = id; } }
     public struct AppId_t { public uint m_AppId; public AppId_t(uint id) { m_AppId = id; } }
 
-    public enum ELeaderboardSortMethod { k_ELeaderboardSortMethodNone, k_ELeaderboardSortMethodAscending, k_ELeaderboardSortMethodDescending }
-    public enum ELeaderboardDisplayType { k_ELeaderboardDisplayTypeNone, k_ELeaderboardDisplayTypeNumeric, k_ELeaderboardDisplayTypeTimeSeconds, k_ELeaderboardDisplayTypeTimeMilliSeconds }
-    public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodNone, k_ELeaderboardUploadScoreMethodKeepBest, k_ELeaderboardUploadScoreMethodForceUpdate }
-    public enum ELeaderboardDataRequest { k_ELeaderboardDataRequestGlobal, k_ELeaderboardDataRequestGlobalAroundUser, k_ELeaderboardDataRequestFriends, k_ELeaderboardDataRequestUsers }
+    // Every board the game makes is sorted from the highest score down, and read globally.
+    public enum ELeaderboardSortMethod { k_ELeaderboardSortMethodDescending = 2 }
+    public enum ELeaderboardDisplayType { k_ELeaderboardDisplayTypeNumeric = 1, k_ELeaderboardDisplayTypeTimeSeconds }
+    public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodKeepBest = 1, k_ELeaderboardUploadScoreMethodForceUpdate }
+    public enum ELeaderboardDataRequest { k_ELeaderboardDataRequestGlobal }
 
     public struct LeaderboardFindResult_t { public SteamLeaderboard_t m_hSteamLeaderboard; public byte m_bLeaderboardFound; }
-    public struct LeaderboardScoreUploaded_t { public byte m_bSuccess; public SteamLeaderboard_t m_hSteamLeaderboard; public int m_nScore; public int m_nGlobalRankNew; }
-    public struct LeaderboardScoresDownloaded_t { public SteamLeaderboard_t m_hSteamLeaderboard; public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries; public int m_cEntryCount; }
-    public struct LeaderboardEntry_t { public CSteamID m_steamIDUser; public int m_nGlobalRank; public int m_nScore; public int m_cDetails; }
+    public struct LeaderboardScoreUploaded_t { public byte m_bSuccess; }
+    public struct LeaderboardScoresDownloaded_t { public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries; public int m_cEntryCount; }
+    public struct LeaderboardEntry_t { public CSteamID m_steamIDUser; public int m_nGlobalRank; public int m_nScore; }
 
     /// <summary>
-    /// A call's result. The stand-in has every answer at once, so Set hands it over straight away.
+    /// A call's result, handed over at the next SteamAPI.RunCallbacks. One CallResult waits for one
+    /// call: a new Set replaces the call it waited for.
     /// </summary>
     public sealed class CallResult<T>
     {
         public delegate void APIDispatchDelegate(T param, bool bIOFailure);
-        private readonly APIDispatchDelegate func;
+        private APIDispatchDelegate func;
         private CallResult(APIDispatchDelegate func) { this.func = func; }
         public static CallResult<T> Create(APIDispatchDelegate func = null) { return new CallResult<T>(func); }
         public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
         {
-            object result = SteamStandIn.TakeResult(hAPICall);
-            (func ?? this.func)?.Invoke(result is T t ? t : default(T), !(result is T));
+            if (func != null) this.func = func;
+            SteamStandIn.waiting[this] = () =>
+            {
+                object result = SteamStandIn.TakeResult(hAPICall);
+                this.func?.Invoke(result is T t ? t : default(T), !(result is T));
+            };
+        }
+    }
+
+    public static class SteamAPI
+    {
+        /// <summary>Hands over the results of the calls made before it; those made meanwhile wait for the next.</summary>
+        public static void RunCallbacks()
+        {
+            List<Action> ready = new List<Action>(SteamStandIn.waiting.Values);
+            SteamStandIn.waiting.Clear();
+            foreach (Action handOver in ready) handOver();
         }
     }
 
@@ -165,7 +175,6 @@ namespace Steamworks
         internal class Board
         {
             public string name;
-            public ELeaderboardSortMethod sort;
             public Dictionary<ulong, int> scores = new Dictionary<ulong, int>();
         }
         internal static readonly List<Board> boards = new List<Board>();
@@ -173,6 +182,7 @@ namespace Steamworks
         internal static readonly HashSet<uint> ownedApps = new HashSet<uint>();
         internal static readonly List<List<LeaderboardEntry_t>> downloads = new List<List<LeaderboardEntry_t>>();
         private static readonly Dictionary<ulong, object> results = new Dictionary<ulong, object>();
+        internal static readonly Dictionary<object, Action> waiting = new Dictionary<object, Action>();
         private static ulong nextCall = 1;
         internal static ulong user;
 
@@ -183,8 +193,10 @@ namespace Steamworks
             ownedApps.Clear();
             downloads.Clear();
             results.Clear();
+            waiting.Clear();
             SignIn(76561190000000001UL, "Player");
-            SteamUserStats.ResetInMemoryStats();
+            SteamUserStats.achievements.Clear();
+            SteamUserStats.StoreCount = 0;
         }
         /// <summary>Who is signed in; their scores are the ones uploaded.</summary>
         public static void SignIn(ulong steamId, string personaName)
@@ -212,7 +224,7 @@ namespace Steamworks
         internal static List<KeyValuePair<ulong, int>> Ranked(Board b)
         {
             var list = new List<KeyValuePair<ulong, int>>(b.scores);
-            list.Sort((x, y) => b.sort == ELeaderboardSortMethod.k_ELeaderboardSortMethodAscending ? x.Value.CompareTo(y.Value) : y.Value.CompareTo(x.Value));
+            list.Sort((x, y) => y.Value.CompareTo(x.Value));
             return list;
         }
 
@@ -236,6 +248,5 @@ namespace Steamworks
     public static class SteamApps
     {
         public static bool BIsDlcInstalled(AppId_t appID) { return SteamStandIn.ownedApps.Contains(appID.m_AppId); }
-        public static bool BIsSubscribedApp(AppId_t appID) { return SteamStandIn.ownedApps.Contains(appID.m_AppId); }
     }
 }

@@ -53,7 +53,10 @@ public class SteamTests : World
         {
             SteamStandIn.SignIn(76561190000000000UL + id, name);
             Steam_LeaderboardManager.instance.SetLeaderboardTime("LB_LoopEternal", null);
+            // Steam hands the found board over at the next frame's callbacks.
+            EngineHost.Step();
             Steam_LeaderboardManager.instance.SetNewLeaderboardEntry_Time(seconds);
+            EngineHost.Step();
         }
         LeaderbardDisplayerSlot_Diegetic[] slots = Enumerable.Range(0, 4).Select(i => new LeaderbardDisplayerSlot_Diegetic
         {
