@@ -15,7 +15,11 @@ public class AG_Item : MonoBehaviour
 
     public void DoItemThing()
     {
-        if (type == ItemType.Healing) AG_Manager.instance.Update_Health(AG_Manager.instance.healingItem);
+        if (type == ItemType.Healing)
+        {
+            AG_Manager.instance.Update_Health(AG_Manager.instance.healingItem);
+            AG_ScoreManager.instance.Score_healtItemUsed();
+        }
         else AG_Manager.instance.Update_Score(AG_Manager.instance.treasureScore);
         gameObject.SetActive(false);
     }

@@ -153,11 +153,13 @@ public class ShooterTramTaxiFindTests : World
         return soldier;
     }
 
-    [Fact]
-    public void Shooter_ShootTheSoldierAndTheBoss_ScoreScreenBoardThenTheHub()
+    // A healing kit shot between the soldier and the boss takes 1000 off the no-item bonus.
+    [Theory, InlineData(false), InlineData(true)]
+    public void Shooter_ShootTheSoldierAndTheBoss_ScoreScreenBoardThenTheHub(bool kit)
     {
         PlayStage(10);
         Shooter s = ShooterScene(100);
+        if (kit) At(0f, 0f, 15f).gameObject.AddComponent<AG_Item>().gameObject.AddComponent<BoxCollider>().tag = "Item";
         EngineHost.Step(3);
         Assert.Equal(1f, s.pointer.color.a);
         AG_Soldier soldier = SoldierOut();
@@ -169,17 +171,19 @@ public class ShooterTramTaxiFindTests : World
         Assert.Contains(Object.FindObjectsOfType<AG_KillText>(), k => EngineHost.GetField<TextMeshProUGUI>(k, "text").text == "Nice!");
         EngineHost.Run(2.7f);
         Assert.True(soldier.transform.position.y == 666f && s.baby.enabled);
+        if (kit) EngineHost.Click(ScreenCentre);
         EngineHost.Click(ScreenCentre);
         Assert.Equal("000550", s.hud[1].text);
         EngineHost.Run(1.2f);
         Assert.Equal((AG_Manager.GameStates.Win, 0f), (s.manager.state, s.pointer.color.a));
         Steamworks.SteamUserStats.GetAchievement("ACH_ARGUE", out bool noHealing);
-        Assert.True(noHealing && Playing(s.babySounds, "Cry"));
+        Assert.True(noHealing != kit && Playing(s.babySounds, "Cry"));
 
         EngineHost.Run(14f);
         int speed = int.Parse(s.scores[3].text);
         Assert.InRange(speed, 1050, 1100);
-        Assert.Equal(new[] { "550", "9750", "6000", (550 + speed + 9750 + 6000).ToString() }, new[] { 1, 5, 7, 9 }.Select(i => s.scores[i].text));
+        int bonus = kit ? 5000 : 6000;
+        Assert.Equal(new[] { "550", "9750", bonus.ToString(), (550 + speed + 9750 + bonus).ToString() }, new[] { 1, 5, 7, 9 }.Select(i => s.scores[i].text));
         Assert.Equal(new[] { "#1", "Player", s.scores[9].text }, s.entry.Select(t => t.text));
         Assert.True(s.scores.All(t => t.gameObject.activeSelf) && s.hud[6].gameObject.activeSelf && Stage(10).actionUnlocked);
         EngineHost.Click(ScreenCentre);
