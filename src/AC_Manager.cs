@@ -21,15 +21,18 @@ public class AC_Manager : MonoBehaviour
     [SerializeField] private float timeToRecord = 5f;
 
     private float trolleyTimeInCamera;
-    private bool stageEnded;
+    private bool stageSetUp, stageEnded;
 
     private void Awake()
     {
         instance = this;
     }
 
-    private void Start()
+    // Runs in the first Update, not Start: Unity gives no order between Starts, and each camera
+    // takes its Camera in its own.
+    private void SetUpStage()
     {
+        stageSetUp = true;
         // A camera must be recording before the setups hand its view to the main camera.
         cameraSystem.ChangeCameraStart(0);
         cameraSystem.SetCamerasConfiguration(setups);
@@ -39,6 +42,7 @@ public class AC_Manager : MonoBehaviour
 
     private void Update()
     {
+        if (!stageSetUp) SetUpStage();
         if (stageEnded) return;
         if (InGameMasters_LevelFlowController.instance.state != InGameMasters_LevelFlowController.InGameStates.InGame) return;
         cameraSystem.UpdateMainCameraPosition();
@@ -71,7 +75,11 @@ public class AC_Manager : MonoBehaviour
         stageEnded = true;
         cameraSystem.SetStaticAsLoop();
         if (trolleyTimeInCamera >= timeToRecord) InGameMasters_LevelFlowController.instance.GivePlayerPointsActionStage();
-        else InGameMasters_LevelFlowController.instance.GivePittyPointsActionStage();
+        else
+        {
+            Sound_SoundPlayer.instance.Play("Lose");
+            InGameMasters_LevelFlowController.instance.GivePittyPointsActionStage();
+        }
         InGameMasters_LevelFlowController.instance.FinishStageAndSaveGameAfterTime(3f);
     }
 }

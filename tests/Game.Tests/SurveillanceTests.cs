@@ -17,15 +17,6 @@ public class SurveillanceTests : World
         BoxCollider body = Trolley(trolley.gameObject);
         AC_Camera[] cameras = new AC_Camera[2];
         AC_CamSetup[] setups = new AC_CamSetup[2];
-        for (int i = 0; i < 2; i++)
-        {
-            cameras[i] = new GameObject("Cam" + i).AddComponent<Camera>().gameObject.AddComponent<AC_Camera>();
-            Transform start = new GameObject("Start" + i).transform, marker = new GameObject("Marker" + i).transform;
-            start.position = new Vector3(10f, 2f, 50f);
-            start.rotation = Quaternion.LookRotation(i == 0 ? Vector3.left : Vector3.right);
-            marker.position = start.position + Vector3.left * 20f;
-            setups[i] = new AC_CamSetup { behaviour = AC_Camera.CameraBehavior.Fixed, fov = 60f, start = start, distanceMarker = marker };
-        }
         AC_ScreenButton[] monitors = Enumerable.Range(0, 2).Select(i =>
         {
             GameObject noise = new GameObject("Noise" + i);
@@ -39,6 +30,16 @@ public class SurveillanceTests : World
             ("staticAni", Make<AC_StaticAnim>("MainStatic", ("staticNoise", mainNoise))));
         Make<AC_Manager>("Manager", ("cameraSystem", system), ("setups", setups), ("feeds", new[] { new Texture(), new Texture() }),
             ("trolley", trolley), ("trolleyCollider", body), ("timeToRecord", timeToRecord));
+        // The cameras come after the manager: Unity gives no order between the objects' Starts.
+        for (int i = 0; i < 2; i++)
+        {
+            cameras[i] = new GameObject("Cam" + i).AddComponent<Camera>().gameObject.AddComponent<AC_Camera>();
+            Transform start = new GameObject("Start" + i).transform, marker = new GameObject("Marker" + i).transform;
+            start.position = new Vector3(10f, 2f, 50f);
+            start.rotation = Quaternion.LookRotation(i == 0 ? Vector3.left : Vector3.right);
+            marker.position = start.position + Vector3.left * 20f;
+            setups[i] = new AC_CamSetup { behaviour = AC_Camera.CameraBehavior.Fixed, fov = 60f, start = start, distanceMarker = marker };
+        }
         EngineHost.Step();
         return (monitors, main, mainNoise);
     }
@@ -79,8 +80,9 @@ public class SurveillanceTests : World
         Assert.False(Sign(monitors[0], "recordingSign"));
         Assert.Equal(Quaternion.LookRotation(Vector3.right), main.transform.rotation);
 
-        EngineHost.Run(11f);
+        EngineHost.Run(10.5f);
         Assert.False(GM_PlayerData.instance.savedData.stageData[13].actionUnlocked);
         Assert.Equal(1, GM_PlayerData.instance.savedData.stageData[13].numberOfFails);
+        Assert.True(Sound_SoundPlayer.instance.GetAudioSourve("Lose").isPlaying);
     }
 }
