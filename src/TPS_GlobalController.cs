@@ -161,6 +161,12 @@ public class TPS_GlobalController : MonoBehaviour
 
     public void RemoveCoins()
     {
+        // Hits during the blink are ignored entirely: no coins taken, no sound, no stumble.
+        if (_player.coin_I_Frame)
+        {
+            return;
+        }
+
         bool hadCoins = counter.RemoveCoins();
 
         _player.DropCoins(hadCoins);

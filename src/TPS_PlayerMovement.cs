@@ -55,7 +55,7 @@ public class TPS_PlayerMovement : MonoBehaviour
     private int iterationCounter;
     private float betweenCounter;
 
-    private bool coin_I_Frame;
+    [HideInInspector] public bool coin_I_Frame;
 
     [SerializeField] private GameObject mesh;
     void Start()
@@ -222,12 +222,6 @@ public class TPS_PlayerMovement : MonoBehaviour
 
     public void DropCoins(bool hasCoins)
     {
-        // Hits during the blink are ignored entirely, including the stumble and speed drop.
-        if (coin_I_Frame)
-        {
-            return;
-        }
-
         // The blink and stumble play even with no coins; only the coin burst needs some.
         StartCoroutine(CoinDropBlink());
 

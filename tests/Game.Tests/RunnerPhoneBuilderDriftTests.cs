@@ -244,6 +244,18 @@ public class RunnerPhoneBuilderDriftTests : World
         Assert.False(Stage(23).actionUnlocked || Stage(23).inactionUnlocked);
         Assert.Equal("000_StageSelection", Scene());
     }
+
+    [Fact]
+    public void LaneRunner_ASecondRemoverDuringTheBlink_TakesNoCoins()
+    {
+        PlayStage(23);
+        Runner r = LaneRunner();
+        Set(r.counter, "coins", 5);
+        foreach (float z in new[] { 20f, 24f }) OnTrack<TPS_CoinRemover>(r, V(0, 0, z), Vector3.one, "Untagged",
+            ("rb3d", Part<Rigidbody>("Rb")), ("pSystem", Fx()), ("soundPlayer", Sounds("Plastic", "Hit")));
+        Touch(3f, r.body);
+        Assert.Equal("002", F<TextMeshProUGUI>(r.counter, "coinAmmount").text);
+    }
     #endregion
 
     #region Phone
