@@ -15,7 +15,7 @@ public class Philomon_ArgumentGunCard : MonoBehaviour
 
     bool feedback;
     float counter;
-    float duration;
+    float duration = 0.25f;
 
     void Start()
     {
