@@ -15,7 +15,7 @@ public class KindaYourProblem_TrolleyExplotion : MonoBehaviour
     /// <summary>
     /// Pieces stay hidden until the explosion, so they cannot move or collide beforehand.
     /// </summary>
-    private void Start()
+    private void Awake()
     {
         foreach(Rigidbody rb in pieces)
         {

@@ -260,16 +260,19 @@ public class ShellSisyphusRailsLoopTests : World
     {
         Join(16);
         CameraRig(trolley.transform);
-        GameObject blast = new GameObject("Explosion"), score = new GameObject("Score"), exit = new GameObject("Exit");
-        blast.AddComponent<AudioSource>().clip = Clip("Boom");
-        var boom = Add<KindaYourProblem_TrolleyExplotion>(blast, ("pieces", new[] { new GameObject("Piece").AddComponent<Rigidbody>() }),
-            ("boomOrigin", blast.transform), ("force", new Vector2(50f, 60f)), ("boom", Fx()), ("boomAccents", Fx()), ("smoke", Fx()));
+        GameObject score = new GameObject("Score"), exit = new GameObject("Exit");
         Add<LevelSelect_GiveScoreForStage>(score, ("type", 1));
         Box(score, 0f, 97f);
         Box(exit, 0f, 99f).gameObject.AddComponent<LevelSelect_ReturnToLevelSelectTrigger>();
         var counter = Make<TextMeshProUGUI>("Counter");
-        var manager = Make<KindaYourProblem_LevelManager>("Manager", ("trolley", trolley), ("trolleyExplotion", boom), ("counter", counter),
+        var manager = Make<KindaYourProblem_LevelManager>("Manager", ("trolley", trolley), ("counter", counter),
             ("rails_LeftCenterRight", new[] { Track(-5f, 0f, -5f, 100f), engine.Container, Track(5f, 0f, 5f, 100f) }), ("levelEnders", new[] { score, exit }));
+        // The explosion comes after the manager, whose Start hides it before the explosion's own Start.
+        GameObject blast = new GameObject("Explosion");
+        blast.AddComponent<AudioSource>().clip = Clip("Boom");
+        var boom = Add<KindaYourProblem_TrolleyExplotion>(blast, ("pieces", new[] { new GameObject("Piece").AddComponent<Rigidbody>() }),
+            ("boomOrigin", blast.transform), ("force", new Vector2(50f, 60f)), ("boom", Fx()), ("boomAccents", Fx()), ("smoke", Fx()));
+        EngineHost.SetField(manager, "trolleyExplotion", boom);
         var toLeft = Changer(0, 0f, 20f, -5f, 40f);
         var back = Changer(1, -5f, 75f, 0f, 90f);
         GameObject last = new GameObject("LastTrack"), human = new GameObject("Human"), wall = new GameObject("Wall");
