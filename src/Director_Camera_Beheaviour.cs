@@ -50,9 +50,9 @@ public class Director_Camera_Beheaviour : MonoBehaviour
     public void StillBeheaviour() => _camera.transform.position += addToPosPerSec * Time.deltaTime;
     public void FollowBeheaviour() => _camera.transform.position = target.transform.position + offset;
     /// <summary>
-    /// Looks along the vector from the target to the camera.
+    /// Looks along the vector from the camera to the target.
     /// </summary>
-    public void RotateTo() => _camera.transform.rotation = Quaternion.LookRotation(_camera.transform.position - target.position);
+    public void RotateTo() => _camera.transform.rotation = Quaternion.LookRotation(target.position - _camera.transform.position);
 
     private void Update()
     {

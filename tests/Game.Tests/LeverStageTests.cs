@@ -111,9 +111,10 @@ public class LeverStageTests : World
         EngineHost.Run(0.2f);
         Assert.Equal(57f, cam.GetComponent<Camera>().fieldOfView, 3);
 
+        // Shot 0 stands still, shot 1 turns to the trolley (RotateTo).
         Director_Camera_Beheaviour[] shots = Enumerable.Range(0, 2).Select(i =>
         {
-            Director_Camera_Beheaviour shot = Make<Director_Camera_Beheaviour>("Shot" + i, ("cameraID", "S" + i), ("target", engine.transform));
+            Director_Camera_Beheaviour shot = Make<Director_Camera_Beheaviour>("Shot" + i, ("cameraID", "S" + i), ("target", engine.transform), ("behe", i * 2));
             shot.gameObject.AddComponent<Camera>();
             shot.gameObject.AddComponent<AudioListener>();
             return shot;
@@ -131,6 +132,8 @@ public class LeverStageTests : World
         EngineHost.Send(shots[1].gameObject, "OnTriggerEnter", trolley);
         Assert.False(shots[0].GetComponentInChildren<Camera>().enabled);
         Assert.True(shots[1].GetComponentInChildren<Camera>().enabled);
+        EngineHost.Step();
+        Assert.True(Vector3.Dot(shots[1].transform.forward, engine.transform.position - shots[1].transform.position) > 0f);
     }
 
     [Fact]
