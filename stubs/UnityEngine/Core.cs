@@ -58,14 +58,8 @@ namespace UnityEngine
         internal static string persistentDataPathValue = Path.Combine(Path.GetTempPath(), "UnityStandIn");
         public static string persistentDataPath { get { return persistentDataPathValue; } }
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string version { get { return "1.0"; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
         // Nothing is opened: the address is recorded and printed.
         public static void OpenURL(string url)
@@ -78,35 +72,19 @@ namespace UnityEngine
             EngineHost.QuitRequested = true;
             Debug.Log("[Application.Quit]");
         }
-        public static event Action quitting;
-        internal static void RaiseQuitting() { quitting?.Invoke(); }
     }
-
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WindowsEditor }
-    public enum SystemLanguage { English, Spanish, Portuguese, German, French, Italian, Japanese, Korean, ChineseSimplified, ChineseTraditional, Russian, Ukrainian, Unknown }
-
-    public struct Resolution
-    {
-        public int width;
-        public int height;
-    }
-
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi { get { return 96f; } }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
         public static void SetResolution(int w, int h, bool fullscreen)
         {
             width = w;
             height = h;
             fullScreen = fullscreen;
         }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { SetResolution(w, h, mode != FullScreenMode.Windowed); }
     }
 
     public enum KeyCode
@@ -125,17 +103,12 @@ namespace UnityEngine
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get { return mousePositionValue; } }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static bool anyKey { get { return keys.Count > 0 || buttons.Any(b => b); } }
-        public static bool anyKeyDown { get { return keys.Except(keysBefore).Any() || Enumerable.Range(0, 3).Any(GetMouseButtonDown); } }
         public static bool GetMouseButton(int button) { return buttons[button]; }
         public static bool GetMouseButtonDown(int button) { return buttons[button] && !buttonsBefore[button]; }
         public static bool GetMouseButtonUp(int button) { return !buttons[button] && buttonsBefore[button]; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !keysBefore.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && keysBefore.Contains(key); }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
         internal static void SetButton(int button, bool held) { buttons[button] = held; }
         internal static void SetKey(KeyCode key, bool held) { if (held) keys.Add(key); else keys.Remove(key); }
@@ -162,9 +135,7 @@ namespace UnityEngine
     {
         public static bool visible { get; set; } = true;
         public static CursorLockMode lockState { get; set; }
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode mode) { }
     }
-    public enum CursorMode { Auto, ForceSoftware }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
@@ -229,17 +200,6 @@ namespace UnityEngine
         {
             return Values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
         }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        }
-        public static void SetString(string key, string value) { Set(key, value); }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         private static void Set(string key, string value) { Values[key] = value; Save(); }
         public static void Save()
         {
@@ -266,14 +226,6 @@ namespace UnityEngine
             loaded[path] = asset;
             return asset as T;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            if (!Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f))))
-                .Where(a => a != null).ToArray();
-        }
-        public static void UnloadUnusedAssets() { }
     }
 
     public class TextAsset : Object
@@ -299,7 +251,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -314,23 +265,10 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
     #endregion
 
     #region Attributes
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeReference : Attribute { }
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public abstract class PropertyAttribute : Attribute { public int order { get; set; } }
@@ -360,11 +298,6 @@ namespace UnityEngine
         public readonly float min;
         public MinAttribute(float min) { this.min = min; }
     }
-    public class TextAreaAttribute : PropertyAttribute
-    {
-        public TextAreaAttribute() { }
-        public TextAreaAttribute(int minLines, int maxLines) { }
-    }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
     {
@@ -391,7 +324,6 @@ namespace UnityEngine
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     #endregion
 
     #region Plain assets
@@ -443,12 +375,8 @@ namespace UnityEngine
         public Color GetColor(string key) { return Get(key, Color.white); }
         public Color GetColor(int id) { return GetColor(NameOf(id)); }
         public void SetVector(string key, Vector4 value) { properties[key] = value; }
-        public Vector4 GetVector(string key) { return Get(key, Vector4.zero); }
         public void SetTexture(string key, Texture value) { properties[key] = value; }
         public Texture GetTexture(string key) { return Get<Texture>(key, null); }
-        public void EnableKeyword(string keyword) { properties["keyword:" + keyword] = true; }
-        public void DisableKeyword(string keyword) { properties.Remove("keyword:" + keyword); }
-        public bool IsKeywordEnabled(string keyword) { return properties.ContainsKey("keyword:" + keyword); }
     }
 
     public class Texture : Object
@@ -456,24 +384,16 @@ namespace UnityEngine
         public int width { get; set; }
         public int height { get; set; }
     }
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public static RenderTexture active { get; set; }
     }
     public class Sprite : Object
     {
-        public Texture2D texture { get; set; }
         public Rect rect { get; set; }
     }
     public class Mesh : Object
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; set; }
     }
     #endregion

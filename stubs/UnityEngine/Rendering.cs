@@ -63,8 +63,6 @@ namespace UnityEngine
         public void BakeMesh(Mesh mesh)
         {
             if (mesh == null || sharedMesh == null) return;
-            mesh.vertices = (Vector3[])sharedMesh.vertices.Clone();
-            mesh.triangles = (int[])sharedMesh.triangles.Clone();
             mesh.bounds = sharedMesh.bounds;
         }
     }
