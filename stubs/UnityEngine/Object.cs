@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public string name { get; set; }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return id; }
 
@@ -32,17 +31,10 @@ namespace UnityEngine
         public override int GetHashCode() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t)
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            if (t > 0f) EngineHost.DestroyLater(obj, t);
-            else EngineHost.MarkForDestroy(obj);
-        }
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            EngineHost.DestroyNow(obj);
+            EngineHost.MarkForDestroy(obj);
         }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -72,9 +64,6 @@ namespace UnityEngine
             return EngineHost.Clone(original, parent, position, rotation);
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 
     public class GameObject : Object
     {
@@ -148,14 +137,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public bool CompareTag(string t) { return tag == t; }
-
-        public void SendMessage(string methodName) { foreach (Component c in components.ToArray()) EngineHost.Message(c, methodName); }
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in components.ToArray()) EngineHost.Message(c, methodName, value);
-        }
 
         public static GameObject Find(string name)
         {
@@ -167,12 +149,6 @@ namespace UnityEngine
                 return parts.Length == 1 ? root : (t != null && t.gameObject.activeInHierarchy ? t.gameObject : null);
             }
             return EngineHost.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return EngineHost.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
     }
 
@@ -197,7 +173,6 @@ namespace UnityEngine
             return owner.components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         }
         public T[] GetComponents<T>() { return owner.components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 
         private IEnumerable<Transform> Self_AndChildren(Transform t, bool includeInactive)
         {
@@ -225,15 +200,7 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInParent<T>()
-        {
-            List<T> list = new List<T>();
-            for (Transform t = owner.transform; t != null; t = t.parent) list.AddRange(t.GetComponents<T>());
-            return list.ToArray();
-        }
         public bool CompareTag(string t) { return owner.tag == t; }
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -257,22 +224,12 @@ namespace UnityEngine
         public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = EngineHost.FindMethod(GetType(), methodName, 0);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
         public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, routine); }
         public void StopAllCoroutines() { EngineHost.StopAllCoroutines(this); }
 
-        public void Invoke(string methodName, float time) { EngineHost.Invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { EngineHost.CancelInvoke(this, null); }
+        public void Invoke(string methodName, float time) { EngineHost.Invoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return EngineHost.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
