@@ -7,7 +7,6 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public bool isStopped { get { return !isPlaying; } }
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
