@@ -1,6 +1,6 @@
 // Stand-in for Unity's scene render settings, Graphics.Blit, ScreenCapture and the stencil compare
-// function (UnityEngine, UnityEngine.Rendering): they hold or record what is given; nothing is drawn or written.
-using System.Collections.Generic;
+// function (UnityEngine, UnityEngine.Rendering): the render settings hold what is set on them;
+// nothing is drawn or written.
 
 namespace UnityEngine
 {
@@ -18,31 +18,15 @@ namespace UnityEngine
         }
     }
 
-    public struct BlitRecord
-    {
-        public Texture source;
-        public RenderTexture dest;
-        public Material material;
-    }
-
     public static class Graphics
     {
-        /// <summary>The host's part: every Blit, in order; no pixels are copied.</summary>
-        public static List<BlitRecord> Blits { get; } = new List<BlitRecord>();
-
         public static void Blit(Texture source, RenderTexture dest) { Blit(source, dest, null); }
-        public static void Blit(Texture source, RenderTexture dest, Material mat)
-        {
-            Blits.Add(new BlitRecord { source = source, dest = dest, material = mat });
-        }
+        public static void Blit(Texture source, RenderTexture dest, Material mat) { }
     }
 
     public static class ScreenCapture
     {
-        /// <summary>The host's part: the paths asked for, in order; no file is written.</summary>
-        public static List<string> Captures { get; } = new List<string>();
-
-        public static void CaptureScreenshot(string filename) { Captures.Add(filename); }
+        public static void CaptureScreenshot(string filename) { }
     }
 }
 
