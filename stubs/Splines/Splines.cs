@@ -143,19 +143,6 @@ namespace UnityEngine.Splines
         public float3 EvaluatePosition(float t) { return transform.TransformPoint(SplineUtility.EvaluatePosition(Spline, t)); }
         public float3 EvaluateTangent(float t) { return transform.TransformVector(SplineUtility.EvaluateTangent(Spline, t)); }
         public float3 EvaluateUpVector(float t) { return transform.TransformDirection(SplineUtility.EvaluateUpVector(Spline, t)); }
-        public float CalculateLength()
-        {
-            float total = 0f;
-            for (int i = 1; i < Spline.Count; i++)
-            {
-                total += Vector3.Distance(transform.TransformPoint(Spline[i - 1].Position), transform.TransformPoint(Spline[i].Position));
-            }
-            if (Spline.Closed && Spline.Count > 1)
-            {
-                total += Vector3.Distance(transform.TransformPoint(Spline[Spline.Count - 1].Position), transform.TransformPoint(Spline[0].Position));
-            }
-            return total;
-        }
     }
 
     public class SplineAnimate : MonoBehaviour
@@ -186,19 +173,9 @@ namespace UnityEngine.Splines
             get { return elapsed; }
             set { elapsed = value; UpdateTransform(); }
         }
-        public float NormalizedTime
-        {
-            get { return duration <= 0f ? 0f : elapsed / duration; }
-            set { ElapsedTime = value * duration; }
-        }
 
         public void Play() { IsPlaying = true; }
         public void Pause() { IsPlaying = false; }
-        public void Restart(bool autoplay)
-        {
-            ElapsedTime = 0f;
-            IsPlaying = autoplay;
-        }
 
         private void Start()
         {
