@@ -9,12 +9,6 @@ namespace Es.InkPainter
     public class Brush
     {
         public Brush() { }
-        public Brush(Texture brushTex, float scale, Color color)
-        {
-            BrushTexture = brushTex;
-            Scale = scale;
-            Color = color;
-        }
 
         public Texture BrushTexture { get; set; }
         public float Scale { get; set; } = 0.1f;
