@@ -22,10 +22,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        internal static float levelLoadTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
         public static int frameCount { get { return EngineHost.FrameCount; } }
         public static float timeScale
         {
@@ -45,7 +42,6 @@ namespace UnityEngine
         {
             time = 0f;
             unscaledTime = 0f;
-            levelLoadTime = 0f;
             deltaTimeValue = 0f;
             unscaledDelta = 0f;
             timeScaleValue = 1f;
@@ -106,7 +102,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return buttons[button]; }
         public static bool GetMouseButtonDown(int button) { return buttons[button] && !buttonsBefore[button]; }
         public static bool GetMouseButtonUp(int button) { return !buttons[button] && buttonsBefore[button]; }
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !keysBefore.Contains(key); }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 
@@ -151,17 +146,10 @@ namespace UnityEngine
             logged?.Invoke(text, type);
         }
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void Break() { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     /// <summary>Keys kept in a file in the persistent-data folder, as the player's registry would.</summary>
@@ -215,7 +203,6 @@ namespace UnityEngine
         private static readonly string[] textExtensions = { ".txt", ".json", ".csv", ".bytes", ".xml", ".html", ".md", ".yaml" };
 
         public static Object Load(string path) { return Load<Object>(path); }
-        public static Object Load(string path, Type type) { return Load<Object>(path); }
         public static T Load<T>(string path) where T : Object
         {
             if (loaded.TryGetValue(path, out Object cached)) return cached as T;
@@ -231,10 +218,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly string content;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { content = text; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
         public override string ToString() { return content; }
     }
 
@@ -271,11 +256,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public abstract class PropertyAttribute : Attribute { public int order { get; set; } }
+    public abstract class PropertyAttribute : Attribute { }
     public class SpaceAttribute : PropertyAttribute
     {
         public readonly float height;
-        public SpaceAttribute() { height = 8f; }
         public SpaceAttribute(float height) { this.height = height; }
     }
     public class HeaderAttribute : PropertyAttribute
@@ -329,7 +313,6 @@ namespace UnityEngine
     #region Plain assets
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
         public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
@@ -361,7 +344,6 @@ namespace UnityEngine
 
         private T Get<T>(string key, T fallback) { return properties.TryGetValue(key, out object v) && v is T t ? t : fallback; }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public bool HasProperty(string key) { return properties.ContainsKey(key); }
         public void SetFloat(string key, float value) { properties[key] = value; }
@@ -369,7 +351,6 @@ namespace UnityEngine
         public float GetFloat(string key) { return Get(key, 0f); }
         public float GetFloat(int id) { return GetFloat(NameOf(id)); }
         public void SetInt(string key, int value) { properties[key] = (float)value; }
-        public int GetInt(string key) { return (int)Get(key, 0f); }
         public void SetColor(string key, Color value) { properties[key] = value; }
         public void SetColor(int id, Color value) { SetColor(NameOf(id), value); }
         public Color GetColor(string key) { return Get(key, Color.white); }
@@ -379,19 +360,9 @@ namespace UnityEngine
         public Texture GetTexture(string key) { return Get<Texture>(key, null); }
     }
 
-    public class Texture : Object
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-    }
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-    }
-    public class Sprite : Object
-    {
-        public Rect rect { get; set; }
-    }
+    public class Texture : Object { }
+    public class RenderTexture : Texture { }
+    public class Sprite : Object { }
     public class Mesh : Object
     {
         public Bounds bounds { get; set; }

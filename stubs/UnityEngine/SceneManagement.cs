@@ -11,26 +11,15 @@ namespace UnityEngine.SceneManagement
         private readonly string sceneName;
         internal Scene(string name) { sceneName = name; }
         public string name { get { return sceneName; } }
-        public int buildIndex { get { return EngineHost.BuildScenes.IndexOf(sceneName); } }
-        public bool IsValid() { return sceneName != null; }
-        public bool isLoaded { get { return sceneName == SceneManager.GetActiveScene().name || sceneName == "DontDestroyOnLoad"; } }
     }
 
     public enum LoadSceneMode { Single, Additive }
-
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0.9f; } }
-        public bool allowSceneActivation { get; set; } = true;
-    }
 
     public static class SceneManager
     {
         private static string active = "";
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings { get { return EngineHost.BuildScenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(active); }
 
         public static void LoadScene(string sceneName)
@@ -53,16 +42,10 @@ namespace UnityEngine.SceneManagement
             }
             LoadScene(EngineHost.BuildScenes[sceneBuildIndex]);
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            LoadScene(sceneName);
-            return new AsyncOperation { isDone = true };
-        }
 
         internal static void SetActive(string name, int index)
         {
             active = name;
-            Time.levelLoadTime = Time.time;
         }
         internal static void RaiseLoaded() { sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single); }
         internal static void ResetState()
