@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -26,7 +25,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -48,7 +46,6 @@ namespace UnityEngine
             return EngineHost.AllObjects().Where(g => g.activeInHierarchy)
                 .SelectMany(g => g.components).OfType<T>().ToArray();
         }
-        public static T FindAnyObjectByType<T>() where T : Object { return FindObjectOfType<T>(); }
 
         public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -59,10 +56,6 @@ namespace UnityEngine
         {
             return EngineHost.Clone(original, null, position, rotation);
         }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return EngineHost.Clone(original, parent, position, rotation);
-        }
     }
 
     public class GameObject : Object
@@ -70,7 +63,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool persistent;
         internal bool activeSelfValue = true;
-        internal string sceneName;
 
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
@@ -81,14 +73,11 @@ namespace UnityEngine
         {
             get { return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public Scene scene { get { return new Scene(persistent ? "DontDestroyOnLoad" : sceneName); } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            sceneName = SceneManagement.SceneManager.GetActiveScene().name;
             bool rect = components.Contains(typeof(RectTransform));
             transform = rect ? new RectTransform() : new Transform();
             transform.Attach(this);
@@ -130,14 +119,8 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return transform.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return transform.GetComponent(type); }
         public T[] GetComponents<T>() { return transform.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return transform.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
-        public bool CompareTag(string t) { return tag == t; }
 
         public static GameObject Find(string name)
         {
@@ -167,10 +150,6 @@ namespace UnityEngine
         {
             foreach (Component c in owner.components) if (!c.destroyed && c is T t) return t;
             return default(T);
-        }
-        public Component GetComponent(Type type)
-        {
-            return owner.components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         }
         public T[] GetComponents<T>() { return owner.components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
@@ -221,15 +200,11 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, routine); }
-        public void StopAllCoroutines() { EngineHost.StopAllCoroutines(this); }
 
         public void Invoke(string methodName, float time) { EngineHost.Invoke(this, methodName, time); }
-        public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
     }
 
     public class ScriptableObject : Object

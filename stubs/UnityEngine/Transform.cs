@@ -50,7 +50,6 @@ namespace UnityEngine
             {
                 newParent.children.Add(this);
                 gameObject.persistent = false;
-                gameObject.sceneName = newParent.gameObject.sceneName;
             }
             if (worldPositionStays)
             {
@@ -115,7 +114,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-        public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
         public void Translate(Vector3 translation, Space relativeTo)
