@@ -14,7 +14,6 @@ namespace UnityEngine.AI
     {
         internal Vector3[] cornersValue = new Vector3[0];
         public Vector3[] corners { get { return cornersValue; } }
-        public void ClearCorners() { cornersValue = new Vector3[0]; }
     }
 
     public static class NavMesh
@@ -45,7 +44,6 @@ namespace UnityEngine.AI
         public bool hasPath { get; private set; }
         public Vector3 destination { get; set; }
         public Vector3 velocity { get; set; }
-        public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, destination) : 0f; } }
 
         public bool SetDestination(Vector3 target)
         {
@@ -53,8 +51,6 @@ namespace UnityEngine.AI
             hasPath = true;
             return true;
         }
-        public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; return true; }
 
         private void Update()
         {

@@ -38,18 +38,6 @@ namespace UnityEngine
                 keyList.Sort((a, b) => a.time.CompareTo(b.time));
             }
         }
-        public int length { get { return keyList.Count; } }
-        public Keyframe this[int index] { get { return keyList[index]; } }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key)
-        {
-            if (keyList.Exists(k => k.time == key.time)) return -1;
-            int i = keyList.FindIndex(k => k.time > key.time);
-            if (i < 0) i = keyList.Count;
-            keyList.Insert(i, key);
-            return i;
-        }
 
         // Cubic Hermite between the two keys around the time, held at the end keys outside them;
         // an infinite tangent makes the segment a step.
@@ -74,10 +62,6 @@ namespace UnityEngine
         {
             float slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
         {
@@ -140,7 +124,6 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
         // Without a time, playing the current state again leaves it running.
         public void Play(string stateName, int layer, float normalizedTime)
         {
@@ -154,10 +137,6 @@ namespace UnityEngine
             stateSeconds = normalizedTime * LengthOf(stateName);
         }
         public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName); }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
-        {
-            Play(stateName, layer, normalizedTimeOffset);
-        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -167,13 +146,9 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { bools[name] = true; }
-        public void ResetTrigger(string name) { bools[name] = false; }
-        public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
-        public void SetInteger(string name, int value) { floats[name] = value; }
-        public int GetInteger(string name) { return (int)GetFloat(name); }
     }
 }
 

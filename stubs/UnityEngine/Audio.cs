@@ -25,11 +25,7 @@ namespace UnityEngine
         }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public class AudioListener : Behaviour { }
 
     public class AudioSource : Behaviour
     {
@@ -40,11 +36,9 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float minDistance { get; set; } = 1f;
-        public float maxDistance { get; set; } = 500f;
         public float reverbZoneMix { get; set; } = 1f;
         public float time { get; set; }
         public bool isPlaying { get; private set; }
@@ -57,9 +51,6 @@ namespace UnityEngine
             isPlaying = clip != null;
             if (isPlaying && !playing.Contains(this)) playing.Add(this);
         }
-        public void PlayDelayed(float delay) { Play(); }
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
         public void Stop()
         {
             isPlaying = false;
@@ -79,7 +70,6 @@ namespace UnityEngine
             paused = false;
             isPlaying = true;
         }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 
         // Playback follows unscaled time, as sound does not stop with Time.timeScale.
         internal static void AdvanceAll(float dt)
@@ -129,6 +119,5 @@ namespace UnityEngine.Audio
         {
             return parameters.TryGetValue(parameter, out value);
         }
-        public bool ClearFloat(string parameter) { return parameters.Remove(parameter); }
     }
 }

@@ -31,17 +31,14 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject { get; set; }
         public BaseRaycaster module;
-        public float distance;
         public int index;
         public int depth;
         public Vector2 screenPosition;
-        public bool isValid { get { return module != null && gameObject != null; } }
     }
 
     public abstract class BaseRaycaster : UIBehaviour
     {
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
-        public virtual Camera eventCamera { get { return null; } }
     }
 }
 
@@ -49,7 +46,6 @@ namespace UnityEngine.UI
 {
     public class Mask : UIBehaviour
     {
-        public bool showMaskGraphic { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 

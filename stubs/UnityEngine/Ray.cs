@@ -13,6 +13,5 @@ namespace UnityEngine
         }
         public Vector3 origin { get { return originValue; } set { originValue = value; } }
         public Vector3 direction { get { return directionValue; } set { directionValue = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return originValue + directionValue * distance; }
     }
 }

@@ -8,19 +8,10 @@ namespace UnityEngine
     public class RectOffset
     {
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
         public int left { get; set; }
         public int right { get; set; }
         public int top { get; set; }
         public int bottom { get; set; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
     }
 }
 
@@ -52,10 +43,6 @@ namespace UnityEngine.UI
 
         // Anchors the child to the parent's top-left corner and places it along the axis
         // (0 horizontal from the left, 1 vertical from the top).
-        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos)
-        {
-            SetChildAlongAxis(rect, axis, pos, axis == 0 ? rect.sizeDelta.x : rect.sizeDelta.y);
-        }
         protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size)
         {
             if (rect == null) return;
@@ -75,11 +62,6 @@ namespace UnityEngine.UI
             lastFrame = Time.frameCount;
             return changed;
         }
-    }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing { get; set; }
     }
 
     public static class LayoutUtility
