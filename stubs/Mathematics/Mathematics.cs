@@ -14,8 +14,6 @@ namespace Unity.Mathematics
         public static implicit operator Vector3(float3 v) { return new Vector3(v.x, v.y, v.z); }
         public static implicit operator float3(Vector3 v) { return new float3(v.x, v.y, v.z); }
         public static float3 operator +(float3 a, float3 b) { return new float3(a.x + b.x, a.y + b.y, a.z + b.z); }
-        public static float3 operator -(float3 a, float3 b) { return new float3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static float3 operator *(float3 a, float b) { return new float3(a.x * b, a.y * b, a.z * b); }
         public override string ToString() { return "float3(" + x + "f, " + y + "f, " + z + "f)"; }
     }
 

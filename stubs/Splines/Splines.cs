@@ -38,11 +38,6 @@ namespace UnityEngine.Splines
         private readonly List<TangentMode> modes = new List<TangentMode>();
 
         public Spline() { }
-        public Spline(IEnumerable<BezierKnot> knots, bool closed = false)
-        {
-            foreach (BezierKnot k in knots) Add(k);
-            Closed = closed;
-        }
 
         public bool Closed { get; set; }
         public int Count { get { return knots.Count; } }
@@ -54,9 +49,7 @@ namespace UnityEngine.Splines
         public void Add(BezierKnot item) { knots.Add(item); modes.Add(TangentMode.Broken); }
         public void Insert(int index, BezierKnot knot) { knots.Insert(index, knot); modes.Insert(index, TangentMode.Broken); }
         public void RemoveAt(int index) { knots.RemoveAt(index); modes.RemoveAt(index); }
-        public void Clear() { knots.Clear(); modes.Clear(); }
         public void SetTangentMode(int index, TangentMode mode, BezierTangent main = BezierTangent.Out) { modes[index] = mode; }
-        public TangentMode GetTangentMode(int index) { return modes[index]; }
 
         // The length in the spline's own space.
         public float GetLength() { return SplineUtility.Length(this); }
@@ -175,7 +168,6 @@ namespace UnityEngine.Splines
         }
 
         public void Play() { IsPlaying = true; }
-        public void Pause() { IsPlaying = false; }
 
         private void Start()
         {

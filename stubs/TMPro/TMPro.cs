@@ -6,8 +6,6 @@ namespace TMPro
 {
     public class TMP_FontAsset : ScriptableObject { }
 
-    public enum TextAlignmentOptions { Left, Center, Right, Justified, TopLeft, Top, TopRight, BottomLeft, Bottom, BottomRight }
-
     public abstract class TMP_Text : UnityEngine.UI.MaskableGraphic
     {
         private string textValue = "";
@@ -30,12 +28,8 @@ namespace TMPro
             get { return fontMaterialValue ?? (fontMaterialValue = new Material((Shader)null) { name = "TMP Font Material (Instance)" }); }
             set { fontMaterialValue = value; }
         }
-        public Material fontSharedMaterial { get { return fontMaterial; } set { fontMaterial = value; } }
         public float fontSize { get; set; } = 36f;
         public bool enableAutoSizing { get; set; }
-        public TextAlignmentOptions alignment { get; set; }
-        public int maxVisibleCharacters { get; set; } = 99999;
-        public void SetText(string value) { text = value; }
         public void ForceMeshUpdate() { TMPro_EventManager.TEXT_CHANGED_EVENT.Call(this); }
     }
 
