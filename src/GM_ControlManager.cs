@@ -24,6 +24,7 @@ public class GM_ControlManager : MonoBehaviour
     private Stack<MenuContainer> previusMenus = new Stack<MenuContainer>();
     private MenuContainer currentMenu;
     private GraphicRaycaster overrideRaycaster;
+    private GraphicRaycaster stageRaycaster;
 
     private PointerEventData pointerData;
     private List<RaycastResult> pointerResults = new List<RaycastResult>();
@@ -85,7 +86,7 @@ public class GM_ControlManager : MonoBehaviour
     /// <summary>
     /// Goes back to the given menu, or to the one shown before when none is given; leaving a
     /// raycaster override gives back the menu that was current when it was set. With nothing to
-    /// go back to, the current menu closes.
+    /// go back to, the current menu closes and the pointer goes back to the stage's own raycaster.
     /// </summary>
     public void ReturnToPreviusMenu(MenuContainer menu)
     {
@@ -97,15 +98,20 @@ public class GM_ControlManager : MonoBehaviour
         overrideRaycaster = null;
         while (menu == null && previusMenus.Count > 0) menu = previusMenus.Pop();
         if (currentMenu != null) currentMenu.OnOffMenu(false);
-        if (menu == null) currentMenu = null;
+        if (menu == null)
+        {
+            currentMenu = null;
+            overrideRaycaster = stageRaycaster;
+        }
         else SwapTo(menu);
     }
     /// <summary>
-    /// Stages without a menu give their own raycaster for the pointer.
+    /// Stages without a menu give their own raycaster for the pointer, kept to come back to.
     /// </summary>
     public void SetSelfAsRaycaster(GraphicRaycaster raycaster)
     {
         overrideRaycaster = raycaster;
+        if (currentMenu == null) stageRaycaster = raycaster;
     }
 
     private void SwapTo(MenuContainer menu)

@@ -292,6 +292,8 @@ public class RunnerPhoneBuilderDriftTests : World
             Set(tuit, f, Ui(f, template, V2(0, y), Vector2.zero));
         Set(tuit, "user", Text("User", template));
         Set(tuit, "tuit", Text("Tuit", template));
+        Image like = Img("Like", template, V2(150, -350), V2(40, 40));
+        Fill(like.gameObject.AddComponent<TimeKiller_ShareButtons>(), ("_image", like), ("unpressed_pressed", new[] { new Sprite(), new Sprite() }), ("aniCurve", Ramp()));
 
         p.phoneSound = Sounds("Jingle", "OneSec", "Failed", "Vibrate", "Touch");
         p.notice = Ui("Notice", canvas, V2(0, 600), V2(300, 80));
@@ -357,6 +359,20 @@ public class RunnerPhoneBuilderDriftTests : World
         Assert.Equal("Hello\n\nWorld", F<TextMeshProUGUI>(posts[0], "tuit").text);
         Assert.Equal(posts[0].GetBottomPosition(), posts[1].GetTopperPosition());
         Assert.Equal("0:02", F<TextMeshProUGUI>(p.emotions, "timeRemaining").text);
+
+        // Paused and resumed, the stage's own raycaster takes the pointer again.
+        Menu("Pause", false, V2(960, 100), GM_PauseR.instance._UnPause);
+        for (int i = 0; i < 2; i++)
+        {
+            EngineHost.SetKey(KeyCode.Escape, true);
+            EngineHost.Step();
+            EngineHost.SetKey(KeyCode.Escape, false);
+            EngineHost.Step();
+        }
+        Assert.Equal(1f, Time.timeScale);
+        Image liked = posts[0].transform.Find("Like").GetComponent<Image>();
+        ClickAt(liked.rectTransform.position);
+        Assert.Same(F<Sprite[]>(liked.GetComponent<TimeKiller_ShareButtons>(), "unpressed_pressed")[1], liked.sprite);
 
         // The post in view keeps the boredom meter empty while its fun drains.
         EngineHost.Run(3.7f);
