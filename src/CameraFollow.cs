@@ -81,6 +81,9 @@ public class CameraFollow : MonoBehaviour
     private float constantShakeCounter;
     private Vector3 constantShake;
 
+    // The shake added last frame, taken off again before the next one is added.
+    private Vector3 appliedShake;
+
     private float ogFov;
     private bool overridenFov;
 
@@ -140,7 +143,8 @@ public class CameraFollow : MonoBehaviour
     private void NormalFollow()
     {
         // The camera only follows while the trolley is inside the detector box; otherwise it holds
-        // position but still shakes.
+        // position but still shakes around it.
+        cameraTrans.position -= appliedShake;
         if (trolleyDetector.bounds.Contains(targetToFollow.position))
         {
             // Calculate the target position
@@ -161,9 +165,8 @@ public class CameraFollow : MonoBehaviour
         }
 
         //                                                  SHAKY CAM ON OFFSET V
-        cameraTrans.position += GetShakeOffset();
-        cameraTrans.position += GetErrorShakeCamera();
-        cameraTrans.position += GetConstantShakeOffset();
+        appliedShake = GetShakeOffset() + GetErrorShakeCamera() + GetConstantShakeOffset();
+        cameraTrans.position += appliedShake;
     }
 
     private void FpsFollow()
@@ -297,10 +300,9 @@ public class CameraFollow : MonoBehaviour
 
         constantShakeCounter -= Time.deltaTime;
 
-        // The counter is never refilled, so after the first interval a new offset is picked every
-        // frame.
         if (constantShakeCounter > 0) return constantShake;
 
+        constantShakeCounter = constantShakeFrequency;
         constantShake = UnityEngine.Random.insideUnitSphere * constantShakePOWER;
 
         return constantShake;
@@ -330,9 +332,7 @@ public class CameraFollow : MonoBehaviour
         {
             zoomABitCounter += Time.deltaTime;
 
-            // MoveTowards moves at most the time fraction in degrees, so short zooms reach the
-            // target mainly through the final assignment.
-            cam.fieldOfView = Mathf.MoveTowards(currentFov, targetFov, zoomABitCounter / zoomABitTime);
+            cam.fieldOfView = Mathf.Lerp(currentFov, targetFov, zoomABitCounter / zoomABitTime);
 
             yield return null;
         }

@@ -9,11 +9,10 @@ public class Camera_SetOffset : MonoBehaviour
     [SerializeField] CameraFollow.OffsetByDirection direction;
     private void OnTriggerEnter(Collider col)
     {
-        if (col.transform.tag == "Trolley")
+        // Unity still sends trigger events to disabled behaviours, so the flag is checked here.
+        if (enabled && col.transform.tag == "Trolley")
         {
             CameraFollow.instance.SetOffsetDirection(direction);
-            // Unity still sends trigger events to disabled behaviours, so this flag only marks
-            // that the offset was already applied.
             enabled = false;
         }
     }

@@ -411,6 +411,7 @@ public class GM_MusicMaster : MonoBehaviour
     public void FadeSongForever()
     {
         fadeState = FadeStates.FadeForever;
+        currentSong = null;
     }
     /// <summary>
     /// Cuts the music at once with no fade and leaves the machine Silent until SetSong is called.
@@ -418,6 +419,7 @@ public class GM_MusicMaster : MonoBehaviour
     public void StopSong()
     {
         fadeState = FadeStates.Silent;
+        currentSong = null;
 
         source.volume = 0f;
         source.Stop();

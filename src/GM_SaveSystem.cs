@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -17,7 +18,7 @@ public class GM_SaveSystem
         BinaryFormatter formatter = new BinaryFormatter();
         string path = Application.persistentDataPath + configFile_Name;
 
-        FileStream stream = new FileStream(path, FileMode.Create);
+        using FileStream stream = new FileStream(path, FileMode.Create);
 
         formatter.Serialize(stream, saveData);
         stream.Close();
@@ -29,9 +30,9 @@ public class GM_SaveSystem
 
         if (File.Exists(path))
         {
-            BinaryFormatter formatter = new BinaryFormatter();
+            BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveDataBinder() };
 
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             ConfigFile returnFile = (ConfigFile)formatter.Deserialize(stream);
 
@@ -52,9 +53,9 @@ public class GM_SaveSystem
 
         if (File.Exists(path))
         {
-            BinaryFormatter formatter = new BinaryFormatter();
+            BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveDataBinder() };
 
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             PlayerSavedData returnFile = (PlayerSavedData)formatter.Deserialize(stream);
 
@@ -75,7 +76,7 @@ public class GM_SaveSystem
         BinaryFormatter formatter = new BinaryFormatter();
         string path = Application.persistentDataPath + saveFile_name;
 
-        FileStream stream = new FileStream(path, FileMode.Create);
+        using FileStream stream = new FileStream(path, FileMode.Create);
 
         formatter.Serialize(stream, saveFile);
         stream.Close();
@@ -88,7 +89,7 @@ public class GM_SaveSystem
         BinaryFormatter formatter = new BinaryFormatter();
         string path = Application.persistentDataPath + clickerFile_Name;
 
-        FileStream stream = new FileStream(path, FileMode.Create);
+        using FileStream stream = new FileStream(path, FileMode.Create);
 
         formatter.Serialize(stream, saveData);
         stream.Close();
@@ -100,9 +101,9 @@ public class GM_SaveSystem
 
         if (File.Exists(path))
         {
-            BinaryFormatter formatter = new BinaryFormatter();
+            BinaryFormatter formatter = new BinaryFormatter { Binder = new SaveDataBinder() };
 
-            FileStream stream = new FileStream(path, FileMode.Open);
+            using FileStream stream = new FileStream(path, FileMode.Open);
 
             Trolleypoly_Player_Data returnFile = (Trolleypoly_Player_Data)formatter.Deserialize(stream);
 
@@ -113,6 +114,23 @@ public class GM_SaveSystem
         else
         {
             return data;
+        }
+    }
+
+    /// <summary>
+    /// The save files hold only the game's own save classes; a file that names any other type is
+    /// refused instead of being built.
+    /// </summary>
+    private class SaveDataBinder : SerializationBinder
+    {
+        private static readonly System.Type[] saveTypes = { typeof(ConfigFile), typeof(PlayerSavedData), typeof(PlayerSavedData_StageData),
+            typeof(Trolleypoly_Player_Data), typeof(Trolleypoly_PlayerData_Buildings), typeof(Trolleypoly_PlayerData_BuildingUpgrades) };
+
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            System.Type type = System.Array.Find(saveTypes, t => t.FullName == typeName);
+            if (type == null) throw new SerializationException("Not a save type: " + typeName);
+            return type;
         }
     }
 }

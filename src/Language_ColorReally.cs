@@ -94,20 +94,20 @@ public class Language_ColorReally : MonoBehaviour, I_Language
         Positioner(
                 GM_ConfigSystem.instance.configFile.color[2], 0.5f, 1f
             );
-        // Hue must be applied before saturation because each call rewrites the material colour
-        // that the next one reads back.
-        color.material.SetColor("_LeftColor",
-            AdjustHue(color.material.GetColor("_LeftColor"), GM_ConfigSystem.instance.configFile.color[0])
-            );
-        color.material.SetColor("_RightColor",
-            AdjustHue(color.material.GetColor("_RightColor"), GM_ConfigSystem.instance.configFile.color[0])
-            );
-
+        // Saturation must be applied before hue because each call rewrites the material colour
+        // that the next one reads back, and a grey colour reads back with hue 0.
         color.material.SetColor("_LeftColor",
             AdjustSaturation(color.material.GetColor("_LeftColor"), GM_ConfigSystem.instance.configFile.color[1])
             );
         color.material.SetColor("_RightColor",
             AdjustSaturation(color.material.GetColor("_RightColor"), GM_ConfigSystem.instance.configFile.color[1])
+            );
+
+        color.material.SetColor("_LeftColor",
+            AdjustHue(color.material.GetColor("_LeftColor"), GM_ConfigSystem.instance.configFile.color[0])
+            );
+        color.material.SetColor("_RightColor",
+            AdjustHue(color.material.GetColor("_RightColor"), GM_ConfigSystem.instance.configFile.color[0])
             );
     }
 

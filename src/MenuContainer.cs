@@ -26,9 +26,6 @@ public class MenuContainer : MonoBehaviour
         if (onOff) { holder.SetActive(onOff); }
         state = onOff ? States.WaitThenColor : States.ToClear;
         waitCounter = waitTime;
-        // While time stands still (the pause) a fade could never run: the menu shows or hides at
-        // once.
-        if (Time.timeScale == 0f) { EditorOnOff(onOff); }
         // Buttons stay inactive when opening until the fade-in finishes; when closing they are
         // switched off at once so they cannot be clicked mid-fade.
         if (onOff) { return; }
@@ -106,7 +103,7 @@ public class MenuContainer : MonoBehaviour
             default:
                 break;
 
-            // The fades themselves use scaled time, unlike the wait before them.
+            // The fades use unscaled time too, so menus still fade in and out while paused.
             case States.WaitThenColor:
                 if (Timer())
                 {
@@ -153,7 +150,7 @@ public class MenuContainer : MonoBehaviour
     {
         // The shared alpha is read from the first button, so the menu needs at least one button.
         float newAlpha = allButtons[0].GetAlphaColor();
-        newAlpha = Mathf.MoveTowards(newAlpha, target, alphaSpeed * Time.deltaTime);
+        newAlpha = Mathf.MoveTowards(newAlpha, target, alphaSpeed * Time.unscaledDeltaTime);
 
         foreach (I_MouseInteractuable thing in allButtons)
         {
@@ -203,9 +200,9 @@ public class MenuContainer : MonoBehaviour
 
     public void EditorOnOff(bool onOff)
     {
-        // Also picks up inactive buttons, since this runs outside the normal fade.
+        // Also picks up inactive buttons and texts, since this runs outside the normal fade.
         allButtons = GetComponentsInChildren<I_MouseInteractuable>(true);
-        allText = GetComponentsInChildren<UI_Text>();
+        allText = GetComponentsInChildren<UI_Text>(true);
 
         float newAlpha = onOff ? 1f : 0f;
 

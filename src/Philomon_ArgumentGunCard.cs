@@ -54,7 +54,7 @@ public class Philomon_ArgumentGunCard : MonoBehaviour
         rendo.material.SetFloat("_ScaleY", lerVal);
         rendo.material.SetFloat("_ScaleX", lerVal);
 
-        if (lerVal == 1)
+        if (counter == duration)
         {
             gameObject.SetActive(false);
         }

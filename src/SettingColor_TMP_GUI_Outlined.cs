@@ -35,9 +35,9 @@ public class SettingColor_TMP_GUI_Outlined : MonoBehaviour, I_ColorSet
 
         solidColor = GM_ConfigSystem.instance.GetIfInverted() == normallyBlack ? GM_ConfigSystem.instance.GetColor() : Color.black;
         outlineColor = GM_ConfigSystem.instance.GetIfInverted() == normallyBlack ? Color.black : GM_ConfigSystem.instance.GetColor();
-        // The copy gives this text its own font material, so outline settings do not reach other
-        // texts using the same font asset.
-        fontMaterial = new Material(text.fontMaterial); //we set the outline with this, without it also the colors of the text disappear try it!
+        // The copy, made once, gives this text its own font material, so outline settings do not
+        // reach other texts using the same font asset.
+        if (fontMaterial == null) fontMaterial = new Material(text.fontMaterial); //we set the outline with this, without it also the colors of the text disappear try it!
         text.fontMaterial = fontMaterial;
         text.fontMaterial.SetFloat(ShaderUtilities.ID_OutlineWidth, lineThiccness);
         text.fontMaterial.SetColor(ShaderUtilities.ID_OutlineColor, outlineColor * colorIntencity);
@@ -60,5 +60,10 @@ public class SettingColor_TMP_GUI_Outlined : MonoBehaviour, I_ColorSet
     {
         TMPro_EventManager.TEXT_CHANGED_EVENT.Remove(OnTextChanged);
         GM_ConfigSystem.instance.ExitColorList(this);
+    }
+
+    private void OnDestroy()
+    {
+        Destroy(fontMaterial);
     }
 }

@@ -30,7 +30,7 @@ public class Steam_Achivement_GiveAchivementIfItIsTheFirstTimeStagePlayed : Mono
 
     private void OnTriggerEnter(Collider other)
     {
-        if(InGameMasters_LevelFlowController.instance.state == InGameMasters_LevelFlowController.InGameStates.GameFadeOut) { return; }
+        if(InGameMasters_LevelFlowController.instance != null && InGameMasters_LevelFlowController.instance.state == InGameMasters_LevelFlowController.InGameStates.GameFadeOut) { return; }
         // Only colliders tagged Trolley start the check.
         if (other.transform.tag == "Trolley")
         {

@@ -9,11 +9,11 @@ public class TitleScreen_StageAnimation : MonoBehaviour
         // Moves along its own negative right axis each frame.
         transform.position += transform.right * -speed * Time.deltaTime;
 
-        // Once x passes the threshold it jumps to 70 units along its right axis, looping the
-        // scenery.
+        // Once x passes the threshold it jumps back by 70 - thold along its right axis, keeping
+        // its height, depth and overshoot, looping the scenery.
         if (transform.position.x <= thold)
         {
-            transform.position = transform.right * 70;
+            transform.position += transform.right * (70 - thold);
         }
     }
 }

@@ -8,7 +8,7 @@ public class UI_Buttom_Image : MonoBehaviour, I_MouseInteractuable
 
     private Image image;
 
-    private Vector2 oGsize;
+    private Vector3 oGsize;
 
     private void Start()
     {

@@ -20,6 +20,11 @@ public class WorldBender : MonoBehaviour
         Graphics.Blit(src, dest, bendMat);
     }
 
+    // The material is released when the component stops; the next render makes it again.
+    void OnDisable() {
+        if (bendMat != null) DestroyImmediate(bendMat);
+    }
+
     /// <summary>
     /// Range limits only the inspector slider; code can still set any value.
     /// </summary>

@@ -34,6 +34,7 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             EngineHost.MarkForDestroy(obj);
         }
+        public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -205,6 +206,7 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, routine); }
 
         public void Invoke(string methodName, float time) { EngineHost.Invoke(this, methodName, time); }
+        public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }
     }
 
     public class ScriptableObject : Object

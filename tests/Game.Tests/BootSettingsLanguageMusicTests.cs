@@ -114,6 +114,13 @@ public class BootSettingsLanguageMusicTests : World
         Assert.True(source.loop);
         Assert.True(source.isPlaying);
         Assert.Equal(GM_ConfigSystem.instance.musicGroup, source.outputAudioMixerGroup);
+
+        // Stopped, the same song asked for again starts over.
+        GM_MusicMaster.instance.StopSong();
+        Make<Music_Selector>("Music", ("musicIndex", 1));
+        EngineHost.Step(3);
+        Assert.True(source.isPlaying);
+        Assert.Equal("StageSelection_Intro", source.clip.name);
     }
 
     [Theory]

@@ -1,5 +1,6 @@
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class ColourSchemeTests : World
@@ -79,6 +80,20 @@ public class ColourSchemeTests : World
         Assert.Equal(invertedTex, m[0].mainTexture);
         Assert.Equal(1f, m[0].GetFloat("_Shadow_HSV_V"));
         Assert.Equal(invertedTex, sign.material.mainTexture);
+    }
+
+    [Fact]
+    public void ValueSlider_GradientTakesTheHueChosenWhileGrey()
+    {
+        Boot();
+        Image bar = Make<Image>("Bar");
+        bar.material = new Material((Shader)null);
+        Make<Language_ColorReally>("Value", ("value", GM_ConfigSystem.ConfigurationThing.Value), ("marker", Make<Image>("Marker")), ("color", bar));
+        MenuSettingsBridge bridge = new GameObject("Settings").AddComponent<MenuSettingsBridge>();
+        bridge._SetHue(4);
+        bridge._SetSat(20);
+        Color.RGBToHSV(bar.material.GetColor("_LeftColor"), out float hue, out float saturation, out _);
+        Assert.Equal((0.2f, 0.5f), ((float)System.Math.Round(hue, 3), (float)System.Math.Round(saturation, 3)));
     }
 
     [Fact]

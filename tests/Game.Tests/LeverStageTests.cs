@@ -110,6 +110,15 @@ public class LeverStageTests : World
         follow.ZoomABit(true);
         EngineHost.Run(0.2f);
         Assert.Equal(57f, cam.GetComponent<Camera>().fieldOfView, 3);
+        // Outside the detector box the camera holds its spot: an error shake ends where it began.
+        Transform away = new GameObject("Away").transform;
+        away.position = new Vector3(5000f, 0f, 0f);
+        EngineHost.SetField(follow, "targetToFollow", away);
+        EngineHost.Step();
+        Vector3 spot = cam.position;
+        follow.DoErrorShakeCamera();
+        EngineHost.Run(1.2f);
+        Assert.True(Vector3.Distance(spot, cam.position) < 0.001f);
 
         // Shot 0 stands still, shot 1 turns to the trolley (RotateTo).
         Director_Camera_Beheaviour[] shots = Enumerable.Range(0, 2).Select(i =>

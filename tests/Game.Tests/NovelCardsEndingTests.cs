@@ -269,9 +269,9 @@ public class NovelCardsEndingTests : World
         Assert.False(col.enabled || GM_SaveSystem.LoadSaveFile().cardsCollected[4]);
         Assert.True(GM_PlayerData.instance.GetIfCardIsUnlocked(5) && gun.GetComponent<ParticleSystem>().isPlaying);
         Assert.Equal(textures[1], rendo.material.mainTexture);
-        // The shrink runs to the curve's end, 0.025; it never reaches 1, so the card stays.
+        // The shrink runs to the curve's end, 0.025, and then the card is put away.
         EngineHost.Run(1f);
-        Assert.True(gun.activeSelf);
+        Assert.False(gun.activeSelf);
         Assert.Equal(0.025f, rendo.material.GetFloat("_ScaleX"), 4);
 
         EngineHost.SceneBuilder = scene => { if (scene == "000_StageSelection") Gallery(); };
