@@ -146,7 +146,8 @@ public class AG_Baby : MonoBehaviour
 
                     var direction = walkPos - baby.transform.position;
                     direction.y = 0;
-                    baby.transform.rotation = Quaternion.LookRotation(direction);
+                    // A pick of the spot it stands on keeps the boss's facing.
+                    if (direction != Vector3.zero) baby.transform.rotation = Quaternion.LookRotation(direction);
 
                     anim.Play(ani_Walk);
                     state = States.Walk;

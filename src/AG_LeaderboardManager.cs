@@ -39,9 +39,10 @@ public class AG_LeaderboardManager : MonoBehaviour, I_GetLeaderboardData
     {
         waitIndicator.gameObject.SetActive(false);
 
+        // Rows with no matching result are hidden, so no stale entry shows.
         for (int i = 0; i < entriesShowers.Length; i++)
         {
-            entriesShowers[i].gameObject.SetActive(true);
+            entriesShowers[i].gameObject.SetActive(i < leaderboardInfo.Length);
         }
 
         // Only rows that have a matching result are filled in.

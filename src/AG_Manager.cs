@@ -188,6 +188,8 @@ public class AG_Manager : MonoBehaviour,  GM_Pauser_Actions
     /// </summary>
     public void Update_Health(int addSus)
     {
+        // A player already dead takes no more hits, so the death runs once.
+        if (state == GameStates.Lose) return;
         player_CurrentHealth += addSus;
         // The death check comes before the clamp, so any hit that reaches zero or below ends the
         // run. SetGameAsLost follows 5 seconds later by string name, so a rename breaks it

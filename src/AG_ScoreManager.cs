@@ -217,9 +217,8 @@ public class AG_ScoreManager : MonoBehaviour
                     InGameMasters_LevelFlowController.instance.GivePlayerPointsActionStage();
                     states = ScoringStates.OnExit;
                 }
-                // The timer and the click do the same thing. If both fire in one frame, the points
-                // call runs twice.
-                if (GM_ControlManager.instance.controls_MouseClick)
+                // The timer and the click do the same thing; only one of them runs in a frame.
+                else if (GM_ControlManager.instance.controls_MouseClick)
                 {
                     leaveText.gameObject.SetActive(true);
                     soundSource.clip = loadNShow[1];

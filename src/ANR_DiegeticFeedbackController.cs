@@ -98,10 +98,9 @@ public class ANR_DiegeticFeedbackController : MonoBehaviour
         // must line up with the world origin; with scale 0.1 a trolley at x=50 puts the marker at
         // x=5.
         Vector3 reference = trolleyReference.position; //trolley reference to parent transform
-        // Height is replaced before scaling, so the stored local height also gets multiplied by
-        // scale.
-        reference.y = trolleyPosHUdstartpos.y;
+        // Height is replaced after scaling, so the marker keeps its stored local height.
         reference *= scale; //how small packets are in the world
+        reference.y = trolleyPosHUdstartpos.y;
 
         trolleyHud.localPosition = reference;
         trolleyHud.localRotation = trolleyReference.localRotation;

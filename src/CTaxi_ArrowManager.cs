@@ -133,6 +133,8 @@ public class CTaxi_ArrowManager : MonoBehaviour
         Vector3 lookTarget = (GetNextPathPointOutsideRadius() - CTaxi_StageManager.instance.GetCar_CarPosition()).normalized;
         // Flattened so the arrow only yaws.
         lookTarget.y = 0;
+        // With the next point on the car there is no heading, so the arrow keeps its own.
+        if (lookTarget == Vector3.zero) return current;
         // Slerp at 5 times frame time eases toward the heading instead of snapping.
         return Quaternion.Slerp(current, Quaternion.LookRotation(lookTarget), 5f * Time.deltaTime);
     }

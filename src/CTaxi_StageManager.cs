@@ -202,6 +202,8 @@ public class CTaxi_StageManager : MonoBehaviour
         // loss through Passengers_OutsideCar.
         if (missionManager.isOnMission)
         {
+            // A mission end already waiting after a success runs now, once.
+            CancelInvoke("ProcessMissionEnd");
             ProcessMissionEnd();
         }
         else

@@ -53,8 +53,8 @@ public class HG_Input : MonoBehaviour
             currentButton = null;
         }
 
-        // Every hit is walked in order and the last one wins, so with stacked graphics hover
-        // flicker is suppressed only because unchanged targets are skipped.
+        // Hits are walked front to back until one carries I_MouseInteractuable, so a graphic behind
+        // the button does not take the hover from it.
         foreach (RaycastResult result in click_results)
         {
             GameObject buttonObject = result.gameObject;
@@ -65,6 +65,7 @@ public class HG_Input : MonoBehaviour
                 if (previusButton != null) previusButton.OnExit();
                 if (currentButton != null) currentButton.OnEnter();
             }
+            if (currentButton != null) break;
         }
 
         // Press goes to whatever ended up as current after the loop, on the frame the left button

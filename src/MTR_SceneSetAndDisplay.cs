@@ -115,12 +115,14 @@ public class MTR_SceneSetAndDisplay : MonoBehaviour
             {
                 leftCharacter.sprite = null;
                 leftCharacter.transform.position = leftCharacterPositions_Out_In[0].position;
+                leftCharacterTargetPosition = 0;
                 leftCharacterState= CharacterStates.Hidden;
             }
             else
             {
                 leftCharacter.sprite = newCharacter;
                 leftCharacter.transform.position = leftCharacterPositions_Out_In[1].position;
+                leftCharacterTargetPosition = 1;
                 leftCharacterState = CharacterStates.Showing;
             }
             
@@ -134,8 +136,9 @@ public class MTR_SceneSetAndDisplay : MonoBehaviour
         }
 
         leftCharacterNew = newCharacter;
-        // A new sprite arriving mid-slide (ToShow, ToHidden, HiddeToChange) is only stored; the
-        // swap uses the latest stored sprite when the slide-out ends.
+        // A new sprite arriving while shown or mid-slide (ToShow, ToHidden, HiddeToChange) is
+        // stored and the portrait slides out; the swap uses the latest stored sprite when the
+        // slide-out ends.
         switch (leftCharacterState)
         {
             case CharacterStates.Hidden:
@@ -143,6 +146,8 @@ public class MTR_SceneSetAndDisplay : MonoBehaviour
                 leftCharacterState = CharacterStates.ToShow;
                 break;
 
+            case CharacterStates.ToShow:
+            case CharacterStates.ToHidden:
             case CharacterStates.Showing:
                 leftCharacterState = CharacterStates.HiddeToChange;
                 break;
@@ -159,11 +164,13 @@ public class MTR_SceneSetAndDisplay : MonoBehaviour
                 rightCharacter.sprite = null;
                 rightCharacterState = CharacterStates.Hidden;
                 rightCharacter.transform.position = rightCharacterPositions_Out_In[0].position;
+                rightCharacterTargetPosition = 0;
             }
             else
             {
                 rightCharacter.sprite = newCharacter;
                 rightCharacter.transform.position = rightCharacterPositions_Out_In[1].position;
+                rightCharacterTargetPosition = 1;
                 rightCharacterState = CharacterStates.Showing;
             }
             
@@ -184,6 +191,8 @@ public class MTR_SceneSetAndDisplay : MonoBehaviour
                 rightCharacterState = CharacterStates.ToShow;
                 break;
             
+            case CharacterStates.ToShow:
+            case CharacterStates.ToHidden:
             case CharacterStates.Showing:
                 rightCharacterState = CharacterStates.HiddeToChange;
                 break;
@@ -535,6 +544,8 @@ public class MTR_SceneSetAndDisplay : MonoBehaviour
             if (dialogueShowState == DialogueShowState.Idle && dialogueRoutine == null && waitingForInput) {
                 // hide arrow while auto-waiting
                 arrow.Blink(false);
+                // A line completed by input left the flag set; the new wait must not end at once.
+                forceCompleteLineFlag = false;
                 if (autoAdvanceRoutine != null) { StopCoroutine(autoAdvanceRoutine); }
                 autoAdvanceRoutine = StartCoroutine(AutoAdvanceAfterDelayRealtime(1f));
                 waitingForInput = false; // we started the wait
@@ -642,8 +653,8 @@ public class MTR_SceneSetAndDisplay : MonoBehaviour
     #region Tools
 
     /// <summary>
-    /// Leaves the screen fully covered (alpha 1), portraits off screen and all dialogue routines
-    /// stopped; portrait states and counters are not reset here.
+    /// Leaves the screen fully covered (alpha 1), portraits off screen and hidden, and all dialogue
+    /// routines stopped.
     /// </summary>
     public void Tools_ResetScene()
     {
@@ -655,6 +666,8 @@ public class MTR_SceneSetAndDisplay : MonoBehaviour
         this.leftCharacter.sprite=null; this.rightCharacter.sprite = null;
         this.leftCharacter.rectTransform.position = this.leftCharacterPositions_Out_In[0].position;
         this.rightCharacter.rectTransform.position= this.rightCharacterPositions_Out_In[0].position;
+        leftCharacterState = rightCharacterState = CharacterStates.Hidden;
+        leftCharacterTargetPosition = rightCharacterTargetPosition = 0;
         
         dialogueBox.SetActive(false);
         this.dialogueText.text= "";

@@ -460,16 +460,18 @@ public class MTR_ScriptProcessor : MonoBehaviour
 
         switch (action)
         {
+            // The choices are cleared before the new script loads, as its first line may show new
+            // ones.
             case "#":
-                ProcessLoadNewScript(instruccion);
                 sceneSetAndDisplay.Choices_ClearChoices();
                 interactions.ClearInteractions();               
+                ProcessLoadNewScript(instruccion);
                 break;
 
             case "=":
-                ProcessLoadNewScriptSameScene(instruccion);
                 sceneSetAndDisplay.Choices_ClearChoices();
                 interactions.ClearInteractions();
+                ProcessLoadNewScriptSameScene(instruccion);
                 break;
 
             // '!' and any unknown action both resume at the line after the choice block.

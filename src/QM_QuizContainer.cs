@@ -76,8 +76,9 @@ public class QM_QuizContainer : MonoBehaviour, GM_Pauser_Actions
 
 
         // Line 0 is skipped as a header; each other line is '$'-separated with the question at 1,
-        // options at 2 to 4 and the correct index at 5.
-        string[] dataLines = questions[currentQuiz].text.Split('\n');
+        // options at 2 to 4 and the correct index at 5. Empty lines, as after a last newline, are
+        // dropped.
+        string[] dataLines = questions[currentQuiz].text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         string[] currentLine = dataLines[Random.Range(1, dataLines.Length)].Split('$');
 

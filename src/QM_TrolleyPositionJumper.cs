@@ -102,8 +102,8 @@ public class QM_TrolleyPositionJumper : MonoBehaviour
     }
 
     /// <summary>
-    /// Brute-force nearest-point search; the step depends on frame time, so accuracy varies with
-    /// frame rate. Example: duration 10 and deltaTime 0.02 give 500 samples.
+    /// Brute-force nearest-point search at a fixed step of fixedDeltaTime, so accuracy does not
+    /// vary with frame rate. Example: duration 10 and a step of 0.02 give 500 samples.
     /// </summary>
     private float GetEquivalentElapsedTimeOn(Vector3 targetWorldPosition, SplineContainer rail)
     {
@@ -117,7 +117,6 @@ public class QM_TrolleyPositionJumper : MonoBehaviour
         float t = 0f;
 
 
-        // If deltaTime were zero this loop would never end.
         while (t <= 1f)
         {
             
@@ -131,7 +130,7 @@ public class QM_TrolleyPositionJumper : MonoBehaviour
                 closestTime = t * duration;
             }
 
-            t += Time.deltaTime / duration;
+            t += Time.fixedDeltaTime / duration;
         }
 
         return closestTime;

@@ -59,9 +59,12 @@ public class SC_RegisterHUD : MonoBehaviour
     }
 
 
+    // A new feedback stops the running one, as both share the time field.
+    private Coroutine extraTimeRoutine;
     public void ExtraTimeFeedback()
     {
-        StartCoroutine(ExtraTime());
+        if (extraTimeRoutine != null) StopCoroutine(extraTimeRoutine);
+        extraTimeRoutine = StartCoroutine(ExtraTime());
     }
 
     private IEnumerator ExtraTime()

@@ -109,10 +109,12 @@ public class SC_StageManager : MonoBehaviour
         // id must be below checks.Length, which defaults to 4.
         checks[id] = true;
         timeInSeconds += extraTimeToGive;
-        // Resetting the counter restarts the clock pop if it is already running.
+        // Resetting the counter and stopping the running pop restarts the clock pop.
         popUpCounter = 0;
-        StartCoroutine(PopUpAnimation());
+        if (popUpRoutine != null) StopCoroutine(popUpRoutine);
+        popUpRoutine = StartCoroutine(PopUpAnimation());
     }
+    private Coroutine popUpRoutine;
     IEnumerator PopUpAnimation()
     {
         while (popUpCounter < popUpDuration)

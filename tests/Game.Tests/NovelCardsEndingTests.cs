@@ -158,6 +158,27 @@ public class NovelCardsEndingTests : World
     }
 
     [Fact]
+    public void Novel_APortraitChangedMidSlide_SlidesOutAndBackWithTheNewFace()
+    {
+        PlayStage(18);
+        Novel();
+        MTR_SceneSetAndDisplay display = Object.FindObjectOfType<MTR_SceneSetAndDisplay>();
+        Image right = EngineHost.GetField<Image>(display, "rightCharacter");
+        Sprite[] other = { new Sprite(), new Sprite(), new Sprite() };
+        // Philo is sliding in on the left; the right one is sent away and called back mid-slide.
+        EngineHost.Run(2f);
+        display.SetLeftCharacter(other[0]);
+        display.SetRightCharacter(other[1]);
+        EngineHost.Run(0.3f);
+        display.SetRightCharacter(null);
+        EngineHost.Run(0.1f);
+        display.SetRightCharacter(other[2]);
+        EngineHost.Run(2f);
+        Assert.Equal((other[0], new Vector3(400f, 500f, 0f)), (leftPortrait.sprite, leftPortrait.rectTransform.position));
+        Assert.Equal((other[2], new Vector3(1500f, 500f, 0f)), (right.sprite, right.rectTransform.position));
+    }
+
+    [Fact]
     public void Novel_SkipRunsTheLinesToTheChoice_LettingThemGoEndsLost()
     {
         PlayStage(18);

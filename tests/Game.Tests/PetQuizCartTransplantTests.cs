@@ -191,7 +191,8 @@ public class PetQuizCartTransplantTests : World
     private TextMeshPro question;
     private BoxCollider trolley;
 
-    private static TextAsset Sheet(string row) => new TextAsset("Id$Question$A$B$C$Right\n0$" + row);
+    // A sheet ends with a newline, as a saved text file does.
+    private static TextAsset Sheet(string row) => new TextAsset("Id$Question$A$B$C$Right\n0$" + row + "\n");
 
     /// <summary>Three answer levers; gates: z 20 shows the quiz, rail A's end fails, rail B's (x 5) passes.</summary>
     private void Quiz(InGameMasters_LevelFlowController flow)

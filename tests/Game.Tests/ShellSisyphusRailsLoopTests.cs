@@ -171,6 +171,8 @@ public class ShellSisyphusRailsLoopTests : World
     {
         PlayStage(15);
         RectTransform canvas = Ui("Hud", null, ScreenCentre, new Vector2(1920f, 1080f));
+        // A backdrop behind the buttons, which the pointer reaches through them.
+        Ui("Backdrop", canvas, Vector2.zero, new Vector2(1920f, 1080f)).gameObject.AddComponent<Image>();
         RectTransform At(float x, float y) => Ui("Rect", canvas, new Vector2(x, y), new Vector2(100f, 100f));
         Image Img() => At(0f, 0f).gameObject.AddComponent<Image>();
         var meters = Make<HG_HUD_Feedback>("HUD", new[] { "power", "balance", "breathing" }.SelectMany(m => new (string, object)[] { (m + "Indicator", Img()),

@@ -199,6 +199,8 @@ public class ShooterTramTaxiFindTests : World
         SoldierOut();
         Assert.Equal((AG_Manager.GameStates.Lose, "0%"), (s.manager.state, s.hud[0].text));
         Assert.True(Playing(s.sounds, "Dead"));
+        // A hit on the dead player changes nothing: the stage still fails once.
+        s.manager.DamagePlayer();
         EngineHost.Run(5f);
         Assert.Equal(EngineHost.GetField<Sprite[]>(Object.FindObjectOfType<AG_HUD>(), "dead")[0], s.portrait.sprite);
         Assert.True(s.pointer.color.a == 0f && Playing(Sound_SoundPlayer.instance, "Lose"));
