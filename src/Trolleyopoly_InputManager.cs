@@ -54,8 +54,8 @@ public class Trolleyopoly_InputManager : MonoBehaviour {
             currentButton = null;
         }
 
-        // Every hit reassigns currentButton, so the last raycast result wins. Hits without the
-        // interface set it to null and fire exits.
+        // Hits are walked front to back until one carries the interface, so a graphic behind the
+        // button does not take the hover from it; hits without it before that fire exits.
         foreach (var hit in click_results) {
 
             var hitGO = hit.gameObject;
@@ -70,6 +70,7 @@ public class Trolleyopoly_InputManager : MonoBehaviour {
                     currentButton.OnEnter();
                 }
             }
+            if (currentButton != null) break;
         }
 
 

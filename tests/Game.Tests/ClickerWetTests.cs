@@ -73,6 +73,8 @@ public class ClickerWetTests : World
         Transform assets = new GameObject("Assets").transform;
         assets.gameObject.SetActive(false);
         RectTransform canvas = Ui("Canvas", null, ScreenCentre, new Vector2(1920f, 1080f));
+        // A backdrop behind the buttons, which the pointer reaches through them.
+        Ui("Backdrop", canvas, Vector2.zero, new Vector2(1920f, 1080f)).gameObject.AddComponent<Image>();
         Sprite[] icons = { new Sprite(), new Sprite(), new Sprite() };
         Image house = Box<Image>("House", assets);
         Add<Trolleypoly_Building>(house, ("image", house), ("popUpCurve", Linear), ("sprites", new Sprite[0]));
