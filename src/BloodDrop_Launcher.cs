@@ -27,8 +27,7 @@ public class BloodDrop_Launcher : MonoBehaviour
         if (counter > 0)
             return;
 
-        // Index is never reset, so a second SpawnBlood call after all waves have fired reads past
-        // the end of the array.
+        // SpawnBlood starts again from the first wave.
         LaunchBlood(waves[index].rbs);
 
         counter = time;
@@ -57,6 +56,7 @@ public class BloodDrop_Launcher : MonoBehaviour
     [ContextMenu("DO")]
     public void SpawnBlood()
     {
+        index = 0;
         spawn = true;
     }
 

@@ -27,8 +27,9 @@ public class BloodParticlePainter : MonoBehaviour
         foreach (var ev in collisionEvents)
         {
             var meshCollider = ev.colliderComponent as MeshCollider;
-            // RaycastHit.textureCoord is only filled for mesh colliders.
-            if (meshCollider != null)
+            // RaycastHit.textureCoord is only filled for mesh colliders; only objects with a canvas
+            // take paint.
+            if (meshCollider != null && canvas != null)
             {
                 var mesh = meshCollider.sharedMesh;
                 const float rayLength = 5f;

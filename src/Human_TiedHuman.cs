@@ -94,6 +94,8 @@ public class Human_TiedHuman : MonoBehaviour
 
             // Disabling the collider first keeps the trolley from triggering the hit twice.
             collision.enabled = false;
+            // The dead keep their death scream; the sight-based voice stops here.
+            deactivated = true;
             mesh.gameObject.SetActive(false);
             bloodSplat.Play();
             bloodEffect.SpawnBlood();

@@ -12,9 +12,11 @@ public class MeinFuture_CensorActivator : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         if (other.transform.tag != "Trolley") return;
+        // Counts once: trigger callbacks reach a disabled component too, so the flag is checked.
+        if (!enabled) return;
+        enabled = false;
 
         go.SetActive(true);
-        // Counts once per trolley entry; nothing here stops a repeated entry from counting again.
         GM_PlayerData.instance.AddKillbaby();
     }
 }

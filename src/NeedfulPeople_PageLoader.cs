@@ -10,10 +10,11 @@ public class NeedfulPeople_PageLoader : MonoBehaviour
     private void OnTriggerEnter(Collider col)
     {
         if (col.transform.tag != "Trolley") return;
+        // Trigger callbacks reach a disabled component too, so the flag is checked here.
+        if (!this.enabled) return;
 
         LoadADonationPage();
 
-        // Disabling the component alone may not stop OnTriggerEnter callbacks from running.
         this.enabled = false;
     }
 

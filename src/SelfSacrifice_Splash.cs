@@ -31,8 +31,7 @@ public class SelfSacrifice_Splash : MonoBehaviour
         counter = time;
         index++;
 
-        // Stops after the last body; later trigger entries restart from the current index and
-        // would go out of range.
+        // Stops after the last body; later trigger entries launch nothing more.
         if (index > rbs.Length - 1)
             spawn = false;
     }
@@ -41,7 +40,7 @@ public class SelfSacrifice_Splash : MonoBehaviour
     {
         if (col.transform.tag == "Trolley")
         {
-            spawn = true;
+            spawn = index < rbs.Length;
             sound.Play();
         }
     }

@@ -33,15 +33,15 @@ public class TrainControl_RailSwitcher : MonoBehaviour
     }
 
     /// <summary>
-    /// Samples railB in steps of one frame's deltaTime over the duration and returns the time of
-    /// the closest sample. Ties keep the earlier one. At 60 fps a 10 s duration gives about 600
-    /// samples, about 0.017 s apart. railB is measured against the current rail's Duration.
+    /// Samples railB in steps of one frame's unscaled deltaTime over the duration, so it also ends
+    /// while time is stopped, and returns the time of the closest sample. Ties keep the earlier
+    /// one. At 60 fps a 10 s duration gives about 600 samples, about 0.017 s apart. railB is measured against the current rail's Duration.
     /// </summary>
     private float GetEquivalentElapsedTimeOnRailB(Vector3 targetWorldPosition) {
         float bestTime = 0f;
         float bestDistance = float.PositiveInfinity;
 
-        for (float t = 0; t <= trainEngine.Duration; t += Time.deltaTime) {
+        for (float t = 0; t <= trainEngine.Duration; t += Time.unscaledDeltaTime) {
             Vector3 posB = railB.EvaluatePosition(t / trainEngine.Duration);
             float dist = Vector3.Distance(targetWorldPosition, posB);
             if (dist < bestDistance) {

@@ -153,7 +153,7 @@ public class TrainControl_TrainInteraction_Lever : MonoBehaviour
     {
         moveLever = false;
 
-        onLeft = true;
+        onLeft = false;
 
         start = 0f;
         target = 1f;

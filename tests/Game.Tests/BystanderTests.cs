@@ -318,6 +318,8 @@ public class BystanderTests : World
         EngineHost.Step(2);
         Assert.All(bodies, b => Assert.InRange(b.velocity.z, 2f, 4f));
         EngineHost.Step();
+        EngineHost.Send(splash.gameObject, "OnTriggerEnter", hit);
+        EngineHost.Step(2);
 
         EngineHost.Send(victim.gameObject, "OnTriggerEnter", Passer());
         Assert.Null(anim.CurrentStateName);

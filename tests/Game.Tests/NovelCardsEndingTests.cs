@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Steamworks;
 using TMPro;
 using UnityEngine;
@@ -452,6 +453,11 @@ public class NovelCardsEndingTests : World
         Assert.True(glitch.intensity == 0.5f && glitch.Frozen);
         Assert.Null(EngineHost.GetField<AudioSource>(GM_MusicMaster.instance, "source").clip);
         float z = engine.transform.position.z;
+        // The lever, still in reach, switches the rail while time stands still.
+        var (lever, _, railB) = Lever(false, engine);
+        EngineHost.Step();
+        Assert.True(Task.Run(() => EngineHost.Send(lever.gameObject, "OnMouseDown")).Wait(5000));
+        Assert.Equal(railB, engine.Container);
 
         // Stages of five real seconds each: the win jingle, a wait, the blackout, the reset.
         EngineHost.Run(5f);

@@ -152,5 +152,11 @@ public class VipTests : World
             Assert.NotEqual(railB, engine.Container);
         }
         Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "Human(Clone)"));
+        // Made usable again, the lever swings over once, then sticks from the end it came to.
+        EngineHost.Send(lever.gameObject, "OnMouseDown");
+        EngineHost.Run(1f);
+        EngineHost.Send(lever.gameObject, "OnMouseDown");
+        EngineHost.Step();
+        Assert.InRange(EngineHost.GetField<Transform>(lever, "lever").eulerAngles.z, 45f, 60f);
     }
 }
