@@ -48,10 +48,10 @@ public class TPS_CoinCounter : MonoBehaviour
 
         coinAmmount.text = coins.ToString("000");
 
+        // The running loss blink stops, with the icon shown, before the gain animation starts.
+        StopAllCoroutines();
+        coinIcon.gameObject.SetActive(true);
         StartCoroutine(GoodFeedback());
-        // StopCoroutine with a fresh enumerator does not match the running one, so both feedbacks
-        // can overlap on the shared icon.
-        StopCoroutine(BadFeedback());
 
         coinGetSound.Play();
     }
@@ -70,8 +70,10 @@ public class TPS_CoinCounter : MonoBehaviour
 
         coinAmmount.text = coins.ToString("000");
 
+        // The running gain animation stops, with the icon's size put back, before the blink.
+        StopAllCoroutines();
+        coinIcon.localScale = Vector3.one;
         StartCoroutine(BadFeedback());
-        StopCoroutine(GoodFeedback());
 
         coinLoseSound.Play();
 

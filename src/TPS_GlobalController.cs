@@ -79,8 +79,8 @@ public class TPS_GlobalController : MonoBehaviour
 
     public void ChangeSpeedStage(float newSpeedTarget)
     {
-        // After death no caller can raise the speed again.
-        if (playedDied)
+        // After death or the win no caller can raise the speed again.
+        if (playedDied || stageWasWon)
         {
             return;
         }

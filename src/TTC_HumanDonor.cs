@@ -72,12 +72,12 @@ public class TTC_HumanDonor : MonoBehaviour
     {
         for (int i = 0; i < organs.Length; i++)
         {
-            if (organs[i].onGround)
+            if (!organs[i].onGround)
             {
-                return true;
+                return false;
             }
         }
-        return false;
+        return true;
     }
 
     Vector3 Parabola(Vector3 start, Vector3 end, float height, float t)

@@ -72,6 +72,8 @@ public class TTC_HumanOrgan : MonoBehaviour
             { return; }
 
             organWasSaved = true;
+            // A saved organ reaches no other patient on the rest of its flight.
+            this.col.enabled = false;
             newPatient.SavePatient();
             soundPlayer.Play("Plug");
             soundPlayer.Play("BloodDrop");

@@ -53,10 +53,11 @@ public class TTC_Manager : MonoBehaviour
             WinGame();
         }
 
-        // Both win and loss paths count toward the five needed to finish.
+        // Both win and loss paths count toward the five needed to finish; fewer than five saved
+        // loses the stage.
         if(organCount >= 5)
         {
-            FinishTheStage();
+            if (winOrganCount < 5) LoseStage(); else FinishTheStage();
         }
     }
 
@@ -67,9 +68,7 @@ public class TTC_Manager : MonoBehaviour
 
         if(organCount >= 5)
         {
-            FinishTheStage();
-
-            Invoke("PlayLose", 3);
+            LoseStage();
         }
     }
 

@@ -154,6 +154,9 @@ public class TimeKiller_EmotionManager : MonoBehaviour
 
     private void SetError(TimeKiller_EmotionFeedbackContainer containerThatFailed)
     {
+        // Only the first meter to fill counts, even when two fill in the same frame.
+        if (states == ShowStates.Error) { return; }
+
         emotionThatFailed = containerThatFailed.allTheThing;
 
         //FEEDBACK & Give order To Stop game

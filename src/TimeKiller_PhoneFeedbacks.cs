@@ -113,7 +113,7 @@ public class TimeKiller_PhoneFeedbacks : MonoBehaviour
         for (int i = 0; i < shakesToDo; i++) {
 
             // Calcular la intensidad del shake en cada iteración
-            float currentIntensity = shakeAnimationCurve.Evaluate((float)i / (shakesToDo - 1)) * shakeStrenght;
+            float currentIntensity = shakeAnimationCurve.Evaluate((float)i / Mathf.Max(1, shakesToDo - 1)) * shakeStrenght;
 
             // Ajustar la posición de manera aleatoria en base a la intensidad actual
             Vector2 randomOffset = Random.insideUnitCircle * currentIntensity;

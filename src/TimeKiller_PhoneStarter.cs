@@ -95,9 +95,8 @@ public class TimeKiller_PhoneStarter : MonoBehaviour
         }
     }
     /// <summary>
-    /// Moves the curve time up for 1 or down for -1, clamped to 0..1. Done only when the curve
-    /// value equals the multiplier, so popping down needs a curve that reaches exactly -1 at time
-    /// 0; at 0 it stays in PopDown.
+    /// Moves the curve time up for 1 or down for -1, clamped to 0..1. Done once the time reaches
+    /// the end it moves to: 1 going up, 0 going down.
     /// </summary>
     private bool Poppper(float multipler)
     {
@@ -106,7 +105,7 @@ public class TimeKiller_PhoneStarter : MonoBehaviour
         float a = popUpCurve.Evaluate(elapsedTIme);
         cellPhone.localScale = Vector3.one * (ogScale * a);
 
-        return a == multipler;
+        return elapsedTIme == Mathf.Clamp01(multipler);
     }
 
     private enum CellphoneStates

@@ -73,9 +73,8 @@ public class TimeKiller_Player : MonoBehaviour
         // Progress is clamped to 0..1. jumpSpeed 2 makes the jump last 0.5 s.
         jumpElapsed = Mathf.Clamp01(jumpElapsed);
 
-        // The curve is added on top of the starting height. The lerp also carries y from the start
-        // to the jump spot, so y holds the blend plus the arc.
-        float heightOffset = jumpCurve.Evaluate(jumpElapsed) * jumpHeight + startPosition.y;
+        // The lerp carries y from the start to the jump spot, and the curve's arc is added on top.
+        float heightOffset = jumpCurve.Evaluate(jumpElapsed) * jumpHeight;
         Vector3 horizontalPosition = Vector3.Lerp(startPosition, jumpSpot.position, jumpElapsed);
         transform.position = horizontalPosition + Vector3.up * heightOffset;
         

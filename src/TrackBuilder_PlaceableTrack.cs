@@ -59,14 +59,14 @@ public class TrackBuilder_PlaceableTrack : MonoBehaviour
                 float s = flatCurve.Evaluate(t),
                     h = heightCurve.Evaluate(t);
 
-                transform.localScale = new Vector3(s, h, s);
+                theMESH.localScale = new Vector3(s, h, s);
                 progress += Time.deltaTime;
 
                 yield return null;
             }
             // The loop ends before t reaches 1, so the final curve values are never applied; the
             // scale is forced to one instead.
-            transform.localScale = Vector3.one;
+            theMESH.localScale = Vector3.one;
         }
     }
 

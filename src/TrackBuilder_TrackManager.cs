@@ -88,8 +88,7 @@ public class TrackBuilder_TrackManager : MonoBehaviour
 
         BezierKnot lastKnot = masterSpline[masterSpline.Count - 1];
 
-        // Only the first and last knots attach; a middle knot matching returns true without adding
-        // anything.
+        // Only the first and last knots attach; a middle knot matching is passed over.
         foreach (var knot in newSpline)
         {
             if (KnotsAreConnected(lastKnot.Position, knot.Position, masterTrack.transform, splineToProcess.transform))
@@ -102,6 +101,11 @@ public class TrackBuilder_TrackManager : MonoBehaviour
                 else if (knot.Equals(newSpline[newSpline.Count - 1]))
                 {
                     AddKnotsToMasterTrack(newSpline, false, splineToProcess);
+                }
+
+                else
+                {
+                    continue;
                 }
 
                 return true;

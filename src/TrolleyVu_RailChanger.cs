@@ -51,7 +51,7 @@ public class TrolleyVu_RailChanger : MonoBehaviour
             float T = trolley.GetLenght();
             float duration = trolley.GetDuration();
 
-            // The scan step is deltaTime divided by a quarter of the trolley duration. With
+            // The scan step is unscaled deltaTime divided by a quarter of the trolley duration. With
             // duration 20 and deltaTime 0.02 the step is 0.02/5 = 0.004, about 250 samples.
             duration *= 0.25f;
 
@@ -68,8 +68,8 @@ public class TrolleyVu_RailChanger : MonoBehaviour
                 float dist = Vector3.Distance(worldPos, p);
                 if (dist < minDist) { minDist = dist; newT = step; }
                 // A larger deltaTime or a shorter duration makes the step coarser, so the nearest
-                // t is less exact. A zero deltaTime would keep the loop from ever ending.
-                step += Time.deltaTime/ duration;
+                // t is less exact. Unscaled time keeps the step going while time is stopped.
+                step += Time.unscaledDeltaTime/ duration;
             }
 
             // 6. Update SplineAnimate state

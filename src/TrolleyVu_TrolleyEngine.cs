@@ -105,7 +105,9 @@ public class TrolleyVu_TrolleyEngine : MonoBehaviour
         float distanceAlong = DistanceAlong(previousSpline.Spline, oldT, 100);
 
         // 4. Find corresponding point on the new spline by distance
-        Vector3 corrPoint = ComputeCorresponding(targetSpline.Spline, distanceAlong, 200);
+        // The spline gives a local point; the container's transform puts it in world space, as
+        // oldPoint is.
+        Vector3 corrPoint = targetSpline.transform.TransformPoint(ComputeCorresponding(targetSpline.Spline, distanceAlong, 200));
 
         // 5. Calculate offset vector (difference between trolley’s raw pos and old spline point)
         Vector3 offset = worldPos - oldPoint;

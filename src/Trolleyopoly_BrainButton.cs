@@ -16,12 +16,14 @@ public class Trolleyopoly_BrainButton : MonoBehaviour, I_MouseInteractuable
 
     void I_MouseInteractuable.OnEnter()
     {
+        StopAllCoroutines();
         StartCoroutine(ButtonFeedback(onEnterCurve,1));
         Sound_SoundPlayer.instance.Play("I_Hover");
     }
 
     void I_MouseInteractuable.OnPress()
     {
+        StopAllCoroutines();
         StartCoroutine(ButtonFeedback(onPressCurve, 0.5f));
         Trolleypoly_PlayerData_Manager.instance.Add_Currency_FromClicking();
         Trolleypoly_Feedback.instance.Feedback_MoneyUpdate();
@@ -30,12 +32,13 @@ public class Trolleyopoly_BrainButton : MonoBehaviour, I_MouseInteractuable
 
     void I_MouseInteractuable.OnExit()
     {
+        StopAllCoroutines();
         StartCoroutine(ButtonFeedback(onExitCurve, 1));
     }
 
     /// <summary>
-    /// All coroutines share one counter. A new press resets it, so overlapping enter, press and
-    /// exit animations cut each other short instead of stacking.
+    /// Each enter, press or exit stops the running animation before it starts its own, so they
+    /// cut each other short instead of stacking.
     /// </summary>
     IEnumerator ButtonFeedback(AnimationCurve curve, float multiplier)
     {

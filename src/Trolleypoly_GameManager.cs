@@ -63,8 +63,8 @@ public class Trolleypoly_GameManager : MonoBehaviour
         {
             Trolleypoly_Feedback.instance.Feedback_SaveGame();
             Trolleypoly_PlayerData_Manager.instance.SaveData_SaveGameData();
-            // Autosave starts the buffer coroutine without setting saveBuffering, so it never
-            // blocks a manual save.
+            // Autosave starts the buffer too, so a manual save right after it waits the buffer out.
+            saveBuffering = true;
             StartCoroutine(BufferSave());
         }
         SetStageAsWon();

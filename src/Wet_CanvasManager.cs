@@ -96,9 +96,8 @@ public class Wet_CanvasManager : MonoBehaviour, I_ColorSet
     {
         GM_ConfigSystem.instance.EnterColorList(this);
         brush.Color = GM_ConfigSystem.instance.GetIfInverted() ? Color.white : Color.black;
-        // Random.Range with ints excludes its max, so every texture can be picked. Its bound uses
-        // brushes.Length, so brushesInverted needs at least that many entries.
-        brush.BrushTexture = GM_ConfigSystem.instance.GetIfInverted() ? brushesInverted[UnityEngine.Random.Range(0, brushes.Length)] : brushes[UnityEngine.Random.Range(0, brushes.Length)];
+        // Random.Range with ints excludes its max, so every texture of either array can be picked.
+        brush.BrushTexture = GM_ConfigSystem.instance.GetIfInverted() ? brushesInverted[UnityEngine.Random.Range(0, brushesInverted.Length)] : brushes[UnityEngine.Random.Range(0, brushes.Length)];
     }
 
     private void OnDisable()
@@ -108,7 +107,7 @@ public class Wet_CanvasManager : MonoBehaviour, I_ColorSet
 
     private void RandomizeBrush() 
     {
-        brush.BrushTexture = GM_ConfigSystem.instance.GetIfInverted() ? brushesInverted[UnityEngine.Random.Range(0, brushes.Length)] : brushes[UnityEngine.Random.Range(0, brushes.Length)];
+        brush.BrushTexture = GM_ConfigSystem.instance.GetIfInverted() ? brushesInverted[UnityEngine.Random.Range(0, brushesInverted.Length)] : brushes[UnityEngine.Random.Range(0, brushes.Length)];
         // Rotation is 0 to 180 degrees and scale is 0.0125 to 0.025, so drops vary in size and
         // angle.
         brush.RotateAngle = UnityEngine.Random.Range(0f, 180f);

@@ -61,11 +61,10 @@ public class Wet_Puddle : MonoBehaviour
     private void OnTriggerEnter(Collider col)
     {
       
-        // Another trolley entry after all bodies are spawned would index past the array, because
-        // index is never reset here.
+        // Another trolley entry after all bodies are spawned launches nothing until RestartPudle.
         if (col.transform.tag == "Trolley")
         {
-           spawn = true;
+           spawn = index < rbs.Length;
             if (sound != null) 
             {
                 sound.Play();
@@ -75,8 +74,7 @@ public class Wet_Puddle : MonoBehaviour
 
     public void RestartPudle() 
     {
-        // Bodies are moved back and their velocities zeroed, but SetActive is not called, so they
-        // stay active.
+        // Bodies are moved back, their velocities zeroed, and hidden until they are spawned again.
         spawn = false;
         index = 0;
         counter = 0;
@@ -87,6 +85,7 @@ public class Wet_Puddle : MonoBehaviour
           rbs[i].transform.rotation = rotations[i];
           rbs[i].velocity = Vector3.zero;
           rbs[i].angularVelocity = Vector3.zero;
+          rbs[i].gameObject.SetActive(false);
         }
 
     }

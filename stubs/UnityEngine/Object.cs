@@ -204,6 +204,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutine(this, routine); }
+        public void StopAllCoroutines() { EngineHost.StopAllCoroutines(this); }
 
         public void Invoke(string methodName, float time) { EngineHost.Invoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { EngineHost.CancelInvoke(this, methodName); }

@@ -393,6 +393,8 @@ public class ClickerWetTests : World
         EngineHost.Send(s.decide.gameObject, "OnTriggerEnter", s.trolley);
         EngineHost.Send(s.puddle.gameObject, "OnTriggerEnter", s.trolley);
         EngineHost.Run(0.5f);
+        EngineHost.Send(s.puddle.gameObject, "OnTriggerEnter", s.trolley);
+        EngineHost.Step();
         Land(s.drops[0], s.thirsty);
 
         // Pressing on the wet one grabs nothing, and the trolley keeps waiting.

@@ -463,13 +463,13 @@ public class PetQuizCartTransplantTests : World
     }
 
     [Fact]
-    public void Transplant_MissedOrgansCountNoFail_PatientOnTheTrackKilled_Fail()
+    public void Transplant_MissedOrgansFail_APatientOnTheTrackIsKilledToo()
     {
         Hospital(PlayStage(24), new Vector2(3f, 3.5f), new Vector3(0f, 0f, 80f));
         Fly(6f, movers);
         Assert.All(icons, i => Assert.Equal("Lost", i.sprite.name));
         Assert.All(organs, o => Assert.True(o.onGround && F<ParticleSystem>(o, "particles").isPlaying));
-        Assert.Equal(0, Stage(24).numberOfFails);
+        Assert.Equal(1, Stage(24).numberOfFails);
 
         Fly(2.5f, movers);
         TTC_PatientWaiting hit = patients[0];

@@ -255,6 +255,10 @@ public class RunnerPhoneBuilderDriftTests : World
             ("rb3d", Part<Rigidbody>("Rb")), ("pSystem", Fx()), ("soundPlayer", Sounds("Plastic", "Hit")));
         Touch(3f, r.body);
         Assert.Equal("002", F<TextMeshProUGUI>(r.counter, "coinAmmount").text);
+        // The stage ends during the blink: the end of the blink does not speed the run up again.
+        r.global.TriggerStageEnd();
+        EngineHost.Run(2f);
+        Assert.Equal(0f, r.global.globalSpeedMultiplier);
     }
     #endregion
 
@@ -323,7 +327,7 @@ public class RunnerPhoneBuilderDriftTests : World
             ("soundPlayer", Sounds("Loop", "Break")), ("resumePosition", Spot(0, 0, 0)), ("deAcelerationPositions", new[] { Spot(0, 0, 40), Spot(0, 0, 50) }));
         GameObject body = new GameObject("Player");
         body.SetActive(false);
-        body.transform.position = V(5, 0, 45);
+        body.transform.position = V(5, 1, 45);
         GameObject phoneReal = new GameObject("PhoneReal");
         phoneReal.SetActive(false);
         p.player = body.AddComponent<TimeKiller_Player>();
