@@ -57,7 +57,14 @@ public class TTC_Manager : MonoBehaviour
         // loses the stage.
         if(organCount >= 5)
         {
-            if (winOrganCount < 5) LoseStage(); else FinishTheStage();
+            if (winOrganCount < 5)
+            {
+                LoseStage();
+            }
+            else
+            {
+                FinishTheStage();
+            }
         }
     }
 

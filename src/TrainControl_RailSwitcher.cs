@@ -35,7 +35,8 @@ public class TrainControl_RailSwitcher : MonoBehaviour
     /// <summary>
     /// Samples railB in steps of one frame's unscaled deltaTime over the duration, so it also ends
     /// while time is stopped, and returns the time of the closest sample. Ties keep the earlier
-    /// one. At 60 fps a 10 s duration gives about 600 samples, about 0.017 s apart. railB is measured against the current rail's Duration.
+    /// one. At 60 fps a 10 s duration gives about 600 samples, about 0.017 s apart. railB is
+    /// measured against the current rail's Duration.
     /// </summary>
     private float GetEquivalentElapsedTimeOnRailB(Vector3 targetWorldPosition) {
         float bestTime = 0f;

@@ -51,8 +51,8 @@ public class TrolleyVu_RailChanger : MonoBehaviour
             float T = trolley.GetLenght();
             float duration = trolley.GetDuration();
 
-            // The scan step is unscaled deltaTime divided by a quarter of the trolley duration. With
-            // duration 20 and deltaTime 0.02 the step is 0.02/5 = 0.004, about 250 samples.
+            // The scan step is unscaled deltaTime divided by a quarter of the trolley duration.
+            // With duration 20 and deltaTime 0.02 the step is 0.02/5 = 0.004, about 250 samples.
             duration *= 0.25f;
 
             float newT = 0;
